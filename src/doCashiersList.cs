@@ -1,5 +1,4 @@
 using MELDADEX.APP.DB;
-using MELDADEX.RMS.Common.Lists;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -122,10 +121,10 @@ namespace MELDADEX.RMS.DB
                 while (reader.Read())
                 {
                     dorCashiersBase dor = new dorCashiersBase();
-                    // FillChunk1 must run before FillListFields. Records from this method carry
+                    // FillDataRecord must run before Fill. Records from this method carry
                     // both sets of fields, while Find and Select fill only the list fields.
-                    doCashiers.FillChunk1(reader, dor);
-                    doCashiersList.FillListFields(reader, dor);
+                    doCashiers.FillDataRecord(reader, dor);
+                    doCashiers.Fill(reader, dor);
                     records.Add(dor);
                 }
             }
@@ -267,7 +266,7 @@ namespace MELDADEX.RMS.DB
                 while (reader.Read())
                 {
                     dorCashiersBase dor = new dorCashiersBase();
-                    doCashiersList.FillListFields(reader, dor);
+                    doCashiers.Fill(reader, dor);
                     records.Add(dor);
                 }
             }
@@ -323,7 +322,7 @@ namespace MELDADEX.RMS.DB
                 while (reader.Read())
                 {
                     dorCashiersBase dor = new dorCashiersBase();
-                    doCashiersList.FillListFields(reader, dor);
+                    doCashiers.Fill(reader, dor);
                     records.Add(dor);
                 }
             }
