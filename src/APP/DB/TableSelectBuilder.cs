@@ -45,12 +45,14 @@ namespace MELDADEX.APP.DB
         public SqlCommand Command { get; private set; }
 
         /// <summary>
-        /// Builds the read of the record whose key is ID.
+        /// Builds the read of the record whose key is ID, within the select's filter.
         /// </summary>
         public void BuildSingle(rrSelectQuery select, int ID)
         {
-            Command = new SqlCommand();
-            Command.CommandText = Text(select, 0, "(" + Column(Query.Key) + " = @ID)", null);
+            string single = "(" + Column(Query.Key) + " = @ID)";
+            if (!string.IsNullOrWhiteSpace(select.Filter))
+                single += " AND (" + select.Filter + ")";
+            Command = NewCommand(Text(select, 0, single, null), select, null);
             Command.Parameters.AddWithValue("@ID", ID);
         }
 
