@@ -34,10 +34,6 @@ namespace MELDADEX.RMS.DB
     /// </summary>
     public Int32 SalesRepID { get; set; }
     /// <summary>
-    ///   Gets or sets the Global Customer switch.
-    /// </summary>
-    public Boolean GlobalCustomer { get; set; }
-    /// <summary>
     ///   Gets or sets if finance charges are assessed to this customer.
     /// </summary>
     public Boolean AssessFinanceCharges { get; set; }
