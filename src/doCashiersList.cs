@@ -98,9 +98,9 @@ namespace MELDADEX.RMS.DB
             if (query == null)
                 query = new rrTableQuery(TABLE_NAME, "ID", "Number");
 
-            // On SQL Server the AutoID column is read as well. The rest of the list must stay
+            // On MySql the AutoID column is read as well. The rest of the list must stay
             // identical to LIST_SELECT.
-            if (AppSettings.Database.DatabaseType == DatabaseType.SqlServer)
+            if (AppSettings.Database.DatabaseType == DatabaseType.MySql)
                 str1 = "AutoID,A.HQID,A.LastUpdated,A.Number,A.StoreID,A.ID,A.Name,A.Password,A.FloorLimit,"
                        + "A.ReturnLimit,A.CashDrawerNumber,A.SecurityLevel,A.Privileges,A.EmailAddress,A.FailedLogonAttempts, A.MaxOverShortAmount,A.MaxOverShortPercent,A.OverShortLimitType,A.Telephone,A.PasswordChangedDate,A.PasswordResetFlag,A.Inactive,A.POSTaskpad, L.ID as LoginID,P.ID AS POSID,P.Code AS POSCode, M.ID as StoreManagerID,M.Code as StoreManagerCode,TP.TaskpadName";
 
