@@ -227,7 +227,7 @@ namespace MELDADEX.RMS.DB
             dor.ExchangeRate = Math.Round(rate, 10);
             // The exchange rate is rounded to 10 places, then shown without trailing zeros: 0.25
             // gives "0.25" and 3 gives "3".
-            dor.ExchangeRateStr = dor.ExchangeRate.ToString("f99").TrimEnd('0').TrimEnd('.');
+            dor.ExchangeRateStr = ((decimal)dor.ExchangeRate).ToString("f99").TrimEnd('0').TrimEnd('.');
             dor.Description = reader.GetNullString("Description");
             dor.Code = reader.GetNullString("Code");
             dor.LocaleID = reader.GetInt32("LocaleID");
@@ -247,7 +247,7 @@ namespace MELDADEX.RMS.DB
             }
             // Same rounding and trimming as ExchangeRateStr, so both strings use one format.
             dor.ConversionRate = Math.Round(dor.ConversionRate, 10);
-            dor.ConversionRateStr = dor.ConversionRate.ToString("f99").TrimEnd('0').TrimEnd('.');
+            dor.ConversionRateStr = ((decimal)dor.ConversionRate).ToString("f99").TrimEnd('0').TrimEnd('.');
         }
 
         public void Delete(SqlDatabaseScope scope, dorCurrenciesBase dor)
