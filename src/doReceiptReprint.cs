@@ -221,7 +221,7 @@ namespace MELDADEX.RMS.DB
         {
             if (_command == null)
             {
-                string Sql = "";
+                string Sql = " Select " + Field_Select + " From " + TABLE_NAME + " A " + (product > 0 ? Field_From_NOLOCK : Field_From) + " Where A.ID = @ID ";
 
                 _command = scope.Database.GetSqlStringCommand(Sql);
                 _command.Parameters.AddRange(new[] {
@@ -399,7 +399,7 @@ namespace MELDADEX.RMS.DB
                 memoryStream.Position = 0;
                 using (var gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    gZipStream.ReadAtLeast(buffer, buffer.Length, false);
                 }
 
                 // This is decoded as UTF-8, unlike the ASCII used elsewhere in this class.
