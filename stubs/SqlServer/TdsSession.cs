@@ -187,6 +187,8 @@ namespace SqlServerStandIn
                     if ((v.status & 0x02) != 0)   // sent as "default": the client had no value for it
                         throw new TsqlException(8178, "The parameterized query '(" + (values[1].value as string) + ")" + statement
                             + "' expects the parameter '" + v.name + "', which was not supplied.");
+                    if (parameters.ContainsKey(v.name))   // @params declares it twice
+                        throw new TsqlException(134, "The variable name '" + v.name + "' has already been declared. Variable names must be unique within a query batch or stored procedure.");
                     parameters[v.name] = new Variable(v.type, SqlConvert.ToSqlite(v.value));
                 }
                 Execute(statement, parameters, response, true);
