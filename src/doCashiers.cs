@@ -396,9 +396,11 @@ namespace MELDADEX.RMS.DB
 				@"INSERT INTO MELDADEX_LoginRole ( CashierID, PosRoleID, ManagerRoleID, Lastupdated ) VALUES (@CashierID, @PosRoleID, @ManagerRoleID, @Lastupdated ); SELECT ID FROM MELDADEX_LoginRole WHERE (ID = SCOPE_IDENTITY())");
 			AddInsertParamsLogin(insertMELDADEX_CmdLogin);
 			SetInsertValuesLogin(new SmartCommand(insertMELDADEX_CmdLogin), dor);
-			using (new SmartDataReader(scope.ExecuteReader(
+			using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(
 				insertMELDADEX_CmdLogin), "RH_LoginRole"))
 			{
+				if (reader.Read())
+					dor.LoginRoleID = reader.GetInt32("ID");
 			}
 			((dorObject)dor).AcceptChanges();
 		}

@@ -105,10 +105,11 @@ namespace MELDADEX.RMS.DB.Tests
                 dorCashiers got = o.Get(scope, d.ID);
                 Assert.Equal(new object[] { "Una", "secret", "P", "M" }, new object[] { got.Name, got.Password, got.POSCode, got.StoreManagerCode });
 
-                got.Name = "Una B";
-                got.StoreManagerID = (int)RoleType.FullAccessRole;
-                got.RecState = DataRecState.Modified;
-                o.Update(scope, new doaCashiers(got));
+                // The inserted record itself is changed: it holds its login role's ID.
+                d.Name = "Una B";
+                d.StoreManagerID = (int)RoleType.FullAccessRole;
+                d.RecState = DataRecState.Modified;
+                o.Update(scope, new doaCashiers(d));
                 got = o.Get(scope, d.ID);
                 Assert.Equal(new object[] { "Una B", "secret", "<Full Access>" }, new object[] { got.Name, got.Password, got.StoreManagerCode });
                 Assert.Equal(1, Convert.ToInt32(Value("SELECT COUNT(*) FROM MELDADEX_LoginRole WHERE CashierID = @id", d.ID)));
