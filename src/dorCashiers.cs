@@ -33,6 +33,7 @@ namespace MELDADEX.RMS.DB
                 MaxOverShortPercent = this.MaxOverShortPercent,
                 OverShortLimitType = this.OverShortLimitType,
                 Telephone = this.Telephone,
+                PasswordChangedDate = this.PasswordChangedDate,
                 PasswordResetFlag = this.PasswordResetFlag,
                 Inactive = this.Inactive,
                 POSTaskpad = this.POSTaskpad,

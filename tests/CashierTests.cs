@@ -201,12 +201,12 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void RecordsAndGridTable()
         {
-            var d = new dorCashiers { ID = 4, Number = "R1", Name = "Rae", Password = "x", FloorLimit = 2m, CashDrawerNumber = DrawerNumber.Drawer1, POSTaskpad = 6, TaskpadName = "T", Inactive = true };
+            var d = new dorCashiers { ID = 4, Number = "R1", Name = "Rae", Password = "x", FloorLimit = 2m, CashDrawerNumber = DrawerNumber.Drawer1, POSTaskpad = 6, TaskpadName = "T", Inactive = true, PasswordChangedDate = new DateTime(2024, 3, 1) };
             recCashiers rec = d.GetRecord();
             Assert.Equal(new object[] { 4, "R1", "Rae", "x", 2m, DrawerNumber.Drawer1, 6, "T", true },
                 new object[] { rec.ID, rec.Number, rec.Name, rec.Password, rec.FloorLimit, rec.CashDrawerNumber, rec.POSTaskpad, rec.TaskpadName, rec.Inactive });
             var upd = new recCashiersUpdate(rec);
-            Assert.Equal(new object[] { 4, "R1", "Rae", 2m, 6, "T", true }, new object[] { upd.ID, upd.Number, upd.Name, upd.FloorLimit, upd.POSTaskpad, upd.TaskpadName, upd.Inactive });
+            Assert.Equal(new object[] { 4, "R1", "Rae", 2m, 6, "T", true, new DateTime(2024, 3, 1) }, new object[] { upd.ID, upd.Number, upd.Name, upd.FloorLimit, upd.POSTaskpad, upd.TaskpadName, upd.Inactive, upd.PasswordChangedDate });
             rrTable t = tsCashiersBase.Build();
             Assert.Equal(new object[] { "Cashier", "Cashiers", "ID", 22 }, new object[] { t.Name, t.Caption, t.Key, t.Columns.Count });
             Assert.Equal(new[] { "LastUpdated", "[P].Code", "[M].Code" }, new[] { t.Columns[0], t.Columns[20], t.Columns[21] }.Select(c => c.Name));

@@ -30,7 +30,8 @@ namespace MELDADEX.RMS.DB.Tests
 
         private static dorTokenListBase[] List(SqlDatabaseScope scope)
         {
-            return doTokenList.Select(scope, new rrTableQuery(doTokenList.TABLE_NAME, "RECID"), 0, null).Records;
+            rrTable grid = tsTokenListBase.Build();
+            return doTokenList.Select(scope, new rrTableQuery(grid.Name, grid.Key, grid.Code), 0, null).Records;
         }
 
         private static Hashtable Token(int customer, string card, string token, DateTime? exp = null, int type = 2)

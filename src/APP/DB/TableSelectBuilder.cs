@@ -12,7 +12,7 @@ namespace MELDADEX.APP.DB
     /// <remarks>
     /// The select text is a column list read from the query's table as alias A, or a text that
     /// starts with SELECT, or one that carries its own FROM (then the query's table is not
-    /// added).
+    /// added, and the list is ordered by default by the bare key of that FROM's select list).
     /// </remarks>
     public class TableSelectBuilder
     {
@@ -154,7 +154,7 @@ namespace MELDADEX.APP.DB
             else if (Query.SortOrder != null)
                 sql.Append(SQLQuery.BuildOrder(Query.SortOrder));
             else
-                sql.Append(Column(Query.Key));
+                sql.Append(TopLevelFrom(Body(select.Select)) < 0 ? Column(Query.Key) : Query.Key);
             return sql.ToString();
         }
 
