@@ -37,6 +37,8 @@ namespace MELDADEX.RMS.DB
 
         private const string LIST_SELECT_FIELDS = "A.ID, A.Code,"
             + " A.Description, A.HQID,"
+            + " A.DateDueType, A.GracePeriod, A.MinimumFinanceCharge, A.AnnualInterestRate,"
+            + " A.ApplyFinanceChargesOnFinanceCharges, A.MinimumPayment,"
             + " A.DBTimeStamp";
 
 

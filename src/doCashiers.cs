@@ -140,7 +140,7 @@ namespace MELDADEX.RMS.DB
                            Select @RegisterId=ID From Register where Number=@RegisterNumber;
                           INSERT INTO TimeCard(StoreID, RegisterID, CashierID, TimeIn,CashierProfile) 
                            VALUES(@StoreID, @RegisterID, @CashierID, @TimeIn, @CashierProfile);
-                            Select ident_current('TimeCard')";
+                            Select SCOPE_IDENTITY()";
 
 			using (SqlConnection sqlCon = new SqlConnection(connString))
 			{
@@ -528,7 +528,7 @@ namespace MELDADEX.RMS.DB
 			cmd.SetParamValue("@MaxOverShortPercent", dor.MaxOverShortPercent);
 			cmd.SetParamValue("@OverShortLimitType", dor.OverShortLimitType);
 			cmd.SetParamValue("@Telephone", dor.Telephone);
-			cmd.SetParamValue("@PasswordChangedDate", DateTime.Now);
+			cmd.SetParamValue("@PasswordChangedDate", dor.PasswordChangedDate ?? DateTime.Now);
 			cmd.SetParamValue("@PasswordResetFlag", dor.PasswordResetFlag);
 			cmd.SetParamValue("@Inactive", dor.Inactive);
 			cmd.SetParamValue("@POSTaskpad", dor.POSTaskpad);

@@ -80,7 +80,7 @@ namespace MELDADEX.RMS.DB
             {
                 if (index > 0)
                     stringBuilder.Append(" OR ");
-                stringBuilder.AppendFormat("{0} LIKE {1}", (object)fields[index], (object)tmpparam);
+                stringBuilder.AppendFormat("A.{0} LIKE {1}", (object)fields[index], (object)tmpparam);
                 ++index;
             }
             return stringBuilder.ToString();
@@ -156,7 +156,7 @@ namespace MELDADEX.RMS.DB
                 while (index < systFilters.Length)
                 {
                     rrFilterConditionSql cond = systFilters[index];
-                    string param = "@" + cond.Field;
+                    string param = "@" + cond.Field + index;
                     string str1 = BuildFilter(cond);
                     string str2 = null;
                     switch (cond.Field)

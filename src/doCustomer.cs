@@ -84,7 +84,8 @@ namespace MELDADEX.RMS.DB
     #endregion
     #region Get
     /// <summary>
-    /// Built on the first Get and reused by later calls on this instance.
+    /// Built on the first Get and reused by later calls on this instance that look up the same
+    /// kind of key; a lookup by the other kind builds it anew.
     /// </summary>
     private SqlCommand cGET;
     /// <summary>
@@ -97,7 +98,7 @@ namespace MELDADEX.RMS.DB
       SqlDbType ptype = (ID is int ? SqlDbType.Int : SqlDbType.UniqueIdentifier);
       string field = (ID is int ? "ID" : "SyncGuid");
 
-      if (cGET == null)
+      if (cGET == null || cGET.Parameters["@ID"].SqlDbType != ptype)
       {
         string fields;// columns to retrieve frm the database
         List<string> names = new List<string>();

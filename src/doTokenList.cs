@@ -19,24 +19,10 @@ namespace MELDADEX.RMS.DB
     {
         private SqlCommand cmd;
 
-        #region IDAO Members
-
         /// <summary>
-        /// Lists one row per customer account and card reference, paged through TableSelectBuilder.
-        /// Returns null when paging cannot be set up.
+        /// The processor's name for A.PROCESSORTYPE, as Select and Get show it.
         /// </summary>
-        public static dolRecord<dorTokenListBase> Select(SqlDatabaseScope scope, rrTableQuery query, int ID, string param)
-        {
-            int totalRecords = 0;
-            // Source rows are skipped when CUSTACCOUNT or SECURECARDDATA is empty or DELETETOKEN
-            // is set. Each column in the grouped subquery is a separate MAX, so a group appears
-            // only when one row holds both its highest AUTHTRANSID and its latest AUTHTRANSDATE.
-            // Processor types not in the CASE list show as an empty name. CARDNO is twelve X
-            // characters followed by the stored card reference; a reference of 1234 shows as
-            // XXXXXXXXXXXX1234.
-            int totalPages;
-            // Building the query to retrieve data
-            rrSelectQuery sql = new rrSelectQuery("T.ID, T.TRANDATE, " +
+        private const string PROFILE_NAME =
                 "case A.PROCESSORTYPE " +
                 "When 0 Then 'None' " +
                 "When 1 Then 'Shift4' " +
@@ -56,20 +42,40 @@ namespace MELDADEX.RMS.DB
                 "When 15 Then 'PayGuardian' " +
                 "when 22 then 'Elavon' " + 
                 "else '' " +
-                "end  as PROFILEID, A.RECID, T.ACCOUNTNO, +'XXXXXXXXXXXX' + T.CARDNO As CARDNO,CARDTYPE, A.STORE, A.TERMINAL, " +
+                "end";
+
+        #region IDAO Members
+
+        /// <summary>
+        /// Lists one row per customer account and card reference, paged through TableSelectBuilder.
+        /// Returns null when paging cannot be set up.
+        /// </summary>
+        public static dolRecord<dorTokenListBase> Select(SqlDatabaseScope scope, rrTableQuery query, int ID, string param)
+        {
+            int totalRecords = 0;
+            // Source rows are skipped when CUSTACCOUNT or SECURECARDDATA is empty or DELETETOKEN
+            // is set. Each column in the grouped subquery is a separate MAX; a group shows the row
+            // of its highest AUTHTRANSID, with its latest AUTHTRANSDATE.
+            // Processor types not in the CASE list show as an empty name. CARDNO is twelve X
+            // characters followed by the stored card reference; a reference of 1234 shows as
+            // XXXXXXXXXXXX1234.
+            int totalPages;
+            // Building the query to retrieve data
+            rrSelectQuery sql = new rrSelectQuery("T.ID, T.TRANDATE, " + PROFILE_NAME +
+                " as PROFILEID, A.RECID, T.ACCOUNTNO, +'XXXXXXXXXXXX' + T.CARDNO As CARDNO,CARDTYPE, A.STORE, A.TERMINAL, " +
                 "A.SECURECARDDATA, T.CTYPEID, T.TOKENTYPE, A.SECUREDATAEXPIRY, Customer.FirstName, Customer.LastName " +
                 "FROM (SELECT MAX(AUTHTRANSID) AS ID, MAX(AUTHTRANSDATE) AS TRANDATE, MAX(CUSTACCOUNT) AS ACCOUNTNO, " +
                 "MAX(CARDREFERENCE) AS CARDNO, MAX(CARDTYPEID) AS CTYPEID, MAX(SECURECARDTYPE) AS TOKENTYPE," +
                 " MAX(SECUREDATAEXPIRY) AS SECUREDATAEXPIRY FROM PSAUTHTRANSACTION " +
                 "WHERE (CUSTACCOUNT <> '') AND (SECURECARDDATA <> '' AND DELETETOKEN = 0) " +
                 "GROUP BY CUSTACCOUNT, CARDREFERENCE) AS T",
-                " INNER JOIN PSAUTHTRANSACTION AS A ON A.AUTHTRANSID = T.ID AND A.AUTHTRANSDATE = T.TRANDATE " +
+                " INNER JOIN PSAUTHTRANSACTION AS A ON A.AUTHTRANSID = T.ID " +
                 "AND A.CUSTACCOUNT = T.ACCOUNTNO INNER JOIN Customer ON T.ACCOUNTNO = Customer.AccountNumber","T;A;Customer");
 
 
             TableSelectBuilder builder = new TableSelectBuilder(scope as ISqlDatabaseScope, query, ID <= 0);
             // Callers must handle the null returned here.
-            if (!builder.BuildPaging(sql, ID, param, out totalRecords, out totalPages))
+            if (!builder.BuildPaging(sql, ID, param, out totalPages, out totalRecords))
                 return null;
             builder.BuildSelect(sql, false);
 
@@ -83,11 +89,11 @@ namespace MELDADEX.RMS.DB
                 }
 
             // Pages are counted only when the paging step reported records.
-            if (totalRecords > 0)
+            if (totalPages > 0)
                 // count all pages
-                totalRecords = builder.CountPages(sql, items.Count);
+                totalPages = builder.CountPages(sql, items.Count);
 
-            return new dolRecord<dorTokenListBase>(items.ToArray(), 0, 0);
+            return new dolRecord<dorTokenListBase>(items.ToArray(), totalPages, totalRecords);
         }
 
         /// <summary>
@@ -100,7 +106,8 @@ namespace MELDADEX.RMS.DB
             if (cmd == null)
             {
                 cmd = scope.Database.GetSqlStringCommand(
-                    "select A.RECID,A.AUTHTRANSDATE,A.CUSTACCOUNT,A.CARDREFERENCE,A.STORE,A.TERMINAL, A.SECURECARDDATA,A.CARDTYPEID,A.SECURECARDTYPE  FROM PSAUTHTRANSACTION A Where A.RECID =@ID ");
+                    "select A.AUTHTRANSID AS ID,A.RECID,A.AUTHTRANSDATE AS TRANDATE,A.CUSTACCOUNT AS ACCOUNTNO,'XXXXXXXXXXXX' + A.CARDREFERENCE AS CARDNO,A.CARDTYPE,A.STORE,A.TERMINAL, A.SECURECARDDATA,A.CARDTYPEID AS CTYPEID,A.SECURECARDTYPE AS TOKENTYPE,A.SECUREDATAEXPIRY, "
+                    + PROFILE_NAME + " AS PROFILEID, Customer.FirstName, Customer.LastName FROM PSAUTHTRANSACTION A LEFT JOIN Customer ON A.CUSTACCOUNT = Customer.AccountNumber Where A.RECID =@ID ");
 
                 cmd.Parameters.AddRange(new SqlParameter[] {
                 new SqlParameter("@ID", SqlDbType.Int),
@@ -231,10 +238,10 @@ namespace MELDADEX.RMS.DB
         /// <param name="ID"></param>
         public static void UpdateIsDefaultToken(SqlDatabaseScope scope, int ID)
         {
-            // Every default in the table is cleared before one is set, so afterwards only row @ID
-            // has IsDefault = 1. This applies across all customers, not per customer. If @ID
-            // matches no row, no default remains.
-            SqlCommand cmd = scope.Database.GetSqlStringCommand(" Update PSCUSTOMERTOKEN Set IsDefault =0 , LastUpdated =GetDate()  Where ID In (Select ID From PSCUSTOMERTOKEN Where IsDefault =1)  "
+            // The defaults of row @ID's customer are cleared before one is set, so afterwards only
+            // row @ID has IsDefault = 1 among that customer's tokens; other customers keep theirs.
+            // If @ID matches no row, nothing changes.
+            SqlCommand cmd = scope.Database.GetSqlStringCommand(" Update PSCUSTOMERTOKEN Set IsDefault =0 , LastUpdated =GetDate()  Where ID In (Select ID From PSCUSTOMERTOKEN Where IsDefault =1 And CustomerID = (Select CustomerID From PSCUSTOMERTOKEN Where ID =@ID))  "
                                                               + "Update PSCUSTOMERTOKEN Set IsDefault = 1 , LastUpdated = GetDate() Where ID =@ID");
 
             scope.Database.AddParameter(cmd, "@ID", ID);
@@ -287,7 +294,7 @@ namespace MELDADEX.RMS.DB
                                                                 " CashierID , StoreID) " +
                                                                 " Values  (@CustomerID ,@CardType ,@CardNumber ,@TokenNumber ,@ExpDate ," +
                                                                 " @TokenType , @CashierID , @StoreID)  " +
-                                                                " Select Ident_Current('PSCUSTOMERTOKEN') As ID");
+                                                                " Select SCOPE_IDENTITY() As ID");
 
 
             scope.Database.AddParameter(cmd, "@TokenNumber", hsToken["TokenNumber"]);

@@ -35,7 +35,6 @@ namespace MELDADEX.RMS.DB
             table.AddColumn(new rrTableColumn("CARDREFERENCE", rhTokenList.Field.CardNumber, rrTableColumnType.vString));
             table.AddColumn(new rrTableColumn("SECURECARDDATA", rhTokenList.Field.SecureCardData, rrTableColumnType.vString));
             table.AddColumn(new rrTableColumn("CARDTYPEID", rhTokenList.Field.CardTypeId, rrTableColumnType.vString));
-            table.AddColumn(new rrTableColumn("CUSTACCOUNT", rhTokenList.Field.AccountNumber, rrTableColumnType.vString));
 
             table.AddColumn(new rrTableColumn("PROFILEID", rhTokenList.Field.ProfileID, rrTableColumnType.vInt)); // Hidden field, no translation
             // The relation names the Customer table and its AccountNumber column, both set in

@@ -43,7 +43,7 @@ namespace MELDADEX.RMS.DB.Tests
                 Assert.Equal(db.Execute("SELECT COUNT(*) FROM AccountType"), all.Records.Length);
                 Assert.Contains(all.Records, r => r.ID == a && r.Code == "SEL-A" && r.Description == "Select A" && r.HQID == 3);
                 dorAccountType one = doAccountType.Select(scope, Query(0), b, null).Records.Single();
-                Assert.Equal(new object[] { b, "SEL-B" }, new object[] { one.ID, one.Code });
+                Assert.Equal(new object[] { b, "SEL-B", "Select B", 2, 10, 1.5m, 18.5m, 1, 25m, 3 }, Values(one));
             }
         }
 

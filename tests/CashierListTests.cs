@@ -82,6 +82,8 @@ namespace MELDADEX.RMS.DB.Tests
                 Assert.Equal(5, doCashiersList.Find(scope, Query(0, Cond("Unknown", rrFilterComparisionOperator.StartWith, "Z"))).Records.Length);
                 Assert.Equal(1, doCashiersList.Find(scope, Query(0, Cond("Number", rrFilterComparisionOperator.Contains, "0"),
                     Cond("EmailAddress", rrFilterComparisionOperator.EndWith, "5@shop"))).Records.Length);
+                // Name is in the joined role tables too: the filter is on the cashier's.
+                Assert.Equal(2, doCashiersList.Find(scope, Query(0, Cond("Name", rrFilterComparisionOperator.StartWith, "Name D"))).Records.Length);
                 Assert.Throws<ArgumentNullException>(() => doCashiersList.Find(scope, null));
             }
         }

@@ -96,7 +96,7 @@ namespace MELDADEX.RMS.DB.Tests
             {
                 var o = new doCashiers();
                 int before = doCashiers.Count(scope);
-                var d = new dorCashiers { Number = "U1", Name = "Una", Password = "secret", POSRoleID = pos, StoreManagerID = mgr, RecState = DataRecState.Inserted };
+                var d = new dorCashiers { Number = "U1", Name = "Una", Password = "secret", POSRoleID = pos, StoreManagerID = mgr, PasswordChangedDate = new DateTime(2024, 1, 2), RecState = DataRecState.Inserted };
                 o.Update(scope, new doaCashiers(d));
                 Assert.Equal(before + 1, doCashiers.Count(scope));
                 string stored = (string)Value("SELECT Password FROM Cashier WHERE ID = @id", d.ID);
@@ -111,7 +111,8 @@ namespace MELDADEX.RMS.DB.Tests
                 d.RecState = DataRecState.Modified;
                 o.Update(scope, new doaCashiers(d));
                 got = o.Get(scope, d.ID);
-                Assert.Equal(new object[] { "Una B", "secret", "<Full Access>" }, new object[] { got.Name, got.Password, got.StoreManagerCode });
+                // Saving other fields keeps the date the password was changed.
+                Assert.Equal(new object[] { "Una B", "secret", "<Full Access>", new DateTime(2024, 1, 2) }, new object[] { got.Name, got.Password, got.StoreManagerCode, got.PasswordChangedDate });
                 Assert.Equal(1, Convert.ToInt32(Value("SELECT COUNT(*) FROM MELDADEX_LoginRole WHERE CashierID = @id", d.ID)));
 
                 db.Execute("INSERT INTO CashierExt (CashierID) VALUES (@id)", "@id", d.ID);

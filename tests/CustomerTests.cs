@@ -79,7 +79,9 @@ namespace MELDADEX.RMS.DB.Tests
                 AppSettings.Database.DatabaseType = DatabaseType.SQLServerSynch;
                 using (var scope = db.Scope())
                 {
-                    dorCustomer c = new doCustomer().Get(scope, sync, 0);
+                    var o = new doCustomer();
+                    Assert.Equal(sync, o.Get(scope, id, 0).SyncGuid);
+                    dorCustomer c = o.Get(scope, sync, 0);
                     Assert.Equal(new object[] { id, sync }, new object[] { c.ID, c.SyncGuid });
                     Assert.Null(new doCustomer().Get(scope, Guid.NewGuid(), 0));
                     Assert.Equal(sync, doCustomer.Select(scope, Query(0), id, null).Records.Single().SyncGuid);

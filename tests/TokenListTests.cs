@@ -69,18 +69,24 @@ namespace MELDADEX.RMS.DB.Tests
                     new[] { row.CardNumber, row.AccountNumber, row.ProfileID, row.Store, row.Terminal, row.SecureCardData, row.FirstName, row.LastName, row.CardType, row.CardTypeId });
                 Assert.Equal(new DateTime(2024, 3, 1), row.TranDate);
                 Assert.Equal(new DateTime(2030, 12, 31), row.ExpDate);
+                rrTable grid = tsTokenListBase.Build();
+                dolRecord<dorTokenListBase> page = doTokenList.Select(scope, new rrTableQuery(grid.Name, grid.Key, grid.Code) { MaxRecords = 5 }, 0, null);
+                Assert.Equal(new[] { 1, 1 }, new[] { page.RecordCount, page.PageCount });
             }
         }
 
         [Fact]
         public void GetReadsTheTransactionByRecId()
         {
-            int rec = Auth(3, "C7", "4321");
+            Customer("C7", "Cy", "Po");
+            int rec = Auth(3, "C7", "4321", processor: 2);
             using (SqlDatabaseScope scope = db.Scope())
             {
                 doTokenList dao = new doTokenList();
                 dorTokenList token = dao.Get(scope, rec);
-                Assert.Equal(new object[] { rec, "SC7", "T1", "TOKEN" }, new object[] { token.RECID, token.Store, token.Terminal, token.SecureCardData });
+                Assert.Equal(new object[] { rec, 3, "SC7", "T1", "TOKEN", "C7", "XXXXXXXXXXXX4321", "VI", "Visa", "VeriFone", "Cy", "Po", new DateTime(2024, 1, 2), new DateTime(2030, 12, 31) },
+                    new object[] { token.RECID, token.ID, token.Store, token.Terminal, token.SecureCardData, token.AccountNumber, token.CardNumber, token.CardTypeId, token.CardType,
+                        token.ProfileID, token.FirstName, token.LastName, token.TranDate, token.ExpDate });
                 Assert.Null(dao.Get(scope, rec + 1000));
             }
         }
@@ -110,17 +116,19 @@ namespace MELDADEX.RMS.DB.Tests
         }
 
         [Fact]
-        public void UpdateIsDefaultTokenLeavesOneDefaultInTheTable()
+        public void UpdateIsDefaultTokenLeavesOneDefaultPerCustomer()
         {
-            using (SqlDatabaseScope scope = db.Scope())
+            using (SqlDatabaseScope scope = Clean("PSCUSTOMERTOKEN"))
             {
                 int a = doTokenList.InsertCustomerToken(scope, Token(2, "1", "A"));
                 int b = doTokenList.InsertCustomerToken(scope, Token(3, "2", "B"));
+                int c = doTokenList.InsertCustomerToken(scope, Token(2, "3", "C"));
                 doTokenList.UpdateIsDefaultToken(scope, a);
                 doTokenList.UpdateIsDefaultToken(scope, b);
-                Assert.Equal(b, Scalar("SELECT ID FROM PSCUSTOMERTOKEN WHERE IsDefault = 1"));
+                doTokenList.UpdateIsDefaultToken(scope, c);
+                Assert.Equal(new object[] { false, true, true }, new[] { a, b, c }.Select(id => Scalar("SELECT IsDefault FROM PSCUSTOMERTOKEN WHERE ID = @id", id)));
                 doTokenList.UpdateIsDefaultToken(scope, -1);
-                Assert.Equal(0, Scalar("SELECT COUNT(*) FROM PSCUSTOMERTOKEN WHERE IsDefault = 1"));
+                Assert.Equal(2, Scalar("SELECT COUNT(*) FROM PSCUSTOMERTOKEN WHERE IsDefault = 1"));
             }
         }
 
@@ -179,8 +187,8 @@ namespace MELDADEX.RMS.DB.Tests
         {
             rrTable t = tsTokenListBase.Build();
             Assert.Equal(new[] { "PSAUTHTRANSACTION", "Card Tokens", "ID", "RECID" }, new[] { t.Name, t.Caption, t.Key, t.Code });
-            Assert.Equal("STORE;TERMINAL;AUTHTRANSDATE;CARDREFERENCE;SECURECARDDATA;CARDTYPEID;CUSTACCOUNT;PROFILEID;CUSTACCOUNT", string.Join(";", t.Columns.Select(c => c.Name)));
-            rrTableRelation customer = t.Columns[8].Relations["ACCOUNTNO"];
+            Assert.Equal("STORE;TERMINAL;AUTHTRANSDATE;CARDREFERENCE;SECURECARDDATA;CARDTYPEID;PROFILEID;CUSTACCOUNT", string.Join(";", t.Columns.Select(c => c.Name)));
+            rrTableRelation customer = t.Columns[7].Relations["ACCOUNTNO"];
             Assert.Equal(new[] { "Customer", "CUSTACCOUNT", "AccountNumber" }, new[] { customer.Table, customer.Key, customer.Field });
         }
 
@@ -197,7 +205,7 @@ namespace MELDADEX.RMS.DB.Tests
         // The rules they rest on
 
         [Fact]
-        public void SelectLeavesOutIncompleteSplitAndUnknownCustomerGroups()
+        public void SelectLeavesOutIncompleteAndUnknownCustomerGroups()
         {
             db.Execute("DELETE FROM Customer");
             Customer("G1", "Gil", "Ma");
@@ -208,12 +216,13 @@ namespace MELDADEX.RMS.DB.Tests
                 Auth(1, "", "1000");
                 Auth(2, "G1", "2000", secure: "");
                 Auth(3, "G1", "3000", "2024-05-01");
-                Auth(4, "G1", "3000", "2024-04-01");
+                int highest = Auth(4, "G1", "3000", "2024-04-01");
                 Auth(5, "NOBODY", "4000");
                 int shown = Auth(6, "G2", "5000", processor: 99);
-                dorTokenListBase row = Assert.Single(List(scope));
-                Assert.Equal(shown, row.RECID);
-                Assert.Equal("", row.ProfileID);
+                dorTokenListBase[] rows = List(scope);
+                // A group whose highest ID and latest date are on two rows shows the highest ID's row.
+                Assert.Equal(new[] { highest, shown }, rows.Select(r => r.RECID));
+                Assert.Equal("", rows[1].ProfileID);
                 Assert.Null(doTokenList.Select(scope, null, 0, null));
             }
         }
