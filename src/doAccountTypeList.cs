@@ -78,7 +78,7 @@ namespace MELDADEX.RMS.DB
             {
                 foreach (rrFilterConditionSql condition in query.SystFilters)
                 {
-                    string paramFld = "@" + condition.Field;
+                    string paramFld = "@" + condition.Field + cmdSelect.Parameters.Count;
                     string paramVal = GetCondParamValue(condition);
                     string sqlCond = null;
                     switch (condition.Field)

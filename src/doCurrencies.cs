@@ -240,7 +240,7 @@ namespace MELDADEX.RMS.DB
             else
             {
                 dor.ConversionRate = Convert.ToSingle(1.0 / rate);
-                if (dor.ConversionRate.ToString().Contains("."))
+                if (dor.ConversionRate.ToString(System.Globalization.CultureInfo.InvariantCulture).Contains("."))
                 {
                     dor.ConversionRate = Convert.ToDouble(1.0 / rate);
                 }

@@ -86,7 +86,7 @@ namespace MELDADEX.RMS.DB
                 // so only the fixed column names appear in the SQL text.
                 foreach (rrFilterConditionSql condition in query.SystFilters)
                 {
-                    paramKey = "@" + condition.Field;
+                    paramKey = "@" + condition.Field + cmndSQL.Parameters.Count;
                     paramValue = GetStringForLike(condition);
                     string strFilter = null;
                     switch (condition.Field)
@@ -104,7 +104,7 @@ namespace MELDADEX.RMS.DB
                             strFilter = ConvertConditionToString(condition, paramKey, "LocaleID");
                             break;
                         case "ConversionRate":
-                            strFilter = ConvertConditionToString(condition, paramKey, "ConversionRate");
+                            strFilter = ConvertConditionToString(condition, paramKey, "1/NULLIF(ExchangeRate, 0)");
                             break;
                         case "HQID":
                             strFilter = ConvertConditionToString(condition, paramKey, "HQID");

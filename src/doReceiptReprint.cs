@@ -16,11 +16,14 @@ namespace MELDADEX.RMS.DB
         public const int TABLE_ID = 1011130020;
 
         /// <summary>
-        /// This is created lazily and shared by Get, GetReceiptData and UpdateReceiptData.
-        /// Whichever runs first on an instance fixes the SQL text and parameters that the others
-        /// reuse.
+        /// Get's command, created lazily and reused by later calls on the instance.
         /// </summary>
         private SqlCommand _command;
+
+        /// <summary>
+        /// GetReceiptData's select and UpdateReceiptData's update, each created lazily.
+        /// </summary>
+        private SqlCommand _receiptCommand, _updateCommand;
         
         /// <summary>
         /// TranMode is turned into a label returned as TransactionType, and the numeric
@@ -286,7 +289,7 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         public dorReceiptReprint GetReceiptData(SqlDatabaseScope scope, int ID, int product)
         {
-            if (_command == null)
+            if (_receiptCommand == null)
             {
                 string Sql = "";
                 string Select = "";
@@ -294,19 +297,20 @@ namespace MELDADEX.RMS.DB
                 Select = " Select A.ID, A.ReceiptText From " + TABLE_NAME + " A ";
                 Where = " Where A.ID = @ID ";
 
-                if (ID > 0) Sql = Select + Where;
+                Sql = Select + Where;
 
-                _command = scope.Database.GetSqlStringCommand(Sql);
-                _command.Parameters.AddRange(new[] {
+                _receiptCommand = scope.Database.GetSqlStringCommand(Sql);
+                _receiptCommand.Parameters.AddRange(new[] {
                     new SqlParameter("@ID", SqlDbType.Int)
                 });
             }
 
-            new SmartCommand(_command).SetParamValue("@ID", ID);
+            new SmartCommand(_receiptCommand).SetParamValue("@ID", ID);
 
             dorReceiptReprint ReceiptReprint = null;
+            Byte[] uncompressed = null;
 
-            using (var r = new SmartDataReader(scope.ExecuteReader(_command), TABLE_NAME))
+            using (var r = new SmartDataReader(scope.ExecuteReader(_receiptCommand), TABLE_NAME))
             {
                 if (r.Read())
                 {
@@ -314,46 +318,47 @@ namespace MELDADEX.RMS.DB
                     ReceiptReprint.ID = r.GetInt32("ID");
                     // Encoding.ASCII replaces every character above 127 with '?', so accented or
                     // symbol characters in the receipt are lost at this step.
-                    Byte[] uncompressed = Compress(Encoding.ASCII.GetBytes(r.GetString("ReceiptText")));
-
-                    this.UpdateReceiptData(scope, r.GetInt32("ID"), product, uncompressed);
-
-                  
+                    uncompressed = Compress(Encoding.ASCII.GetBytes(r.GetString("ReceiptText")));
                 }
             }
+
+            // The update runs once the reader is closed, as the scope has one connection.
+            if (ReceiptReprint != null)
+                this.UpdateReceiptData(scope, ReceiptReprint.ID, product, uncompressed);
 
 
             return ReceiptReprint;
         }
 
         /// <summary>
-        /// Sets the ID, the byte array and a Compressed flag of 1 on the shared command. The method
-        /// always returns null.
+        /// Stores the byte array with a Compressed flag of 1 in the row ID. The method always
+        /// returns null.
         /// </summary>
         public dorReceiptReprint UpdateReceiptData(SqlDatabaseScope scope, int ID, int product, Byte[] Compress)
         {
-            if (_command == null)
+            if (_updateCommand == null)
             {
                 string Sql = "";
                 string Where = "";
                 string Update = "";
-                Update = " Update " + TABLE_NAME + " A Set ReceiptCompressed =@ReceiptCompressed, Compressed=@Compressed";
-                Where = " Where A.ID = @ID ";
+                Update = " Update " + TABLE_NAME + " Set ReceiptCompressed =@ReceiptCompressed, Compressed=@Compressed";
+                Where = " Where ID = @ID ";
 
-                if (ID > 0) Sql = Update + Where;
+                Sql = Update + Where;
 
-                _command = scope.Database.GetSqlStringCommand(Sql);
-                _command.Parameters.AddRange(new[] {
+                _updateCommand = scope.Database.GetSqlStringCommand(Sql);
+                _updateCommand.Parameters.AddRange(new[] {
                     new SqlParameter("@ID", SqlDbType.Int)
                 });
-                _command.Parameters.AddRange(new[] { new SqlParameter("@ReceiptCompressed", SqlDbType.Image) });
-                _command.Parameters.AddRange(new[] { new SqlParameter("@Compressed", SqlDbType.Bit) });
+                _updateCommand.Parameters.AddRange(new[] { new SqlParameter("@ReceiptCompressed", SqlDbType.Image) });
+                _updateCommand.Parameters.AddRange(new[] { new SqlParameter("@Compressed", SqlDbType.Bit) });
             }
 
-            SmartCommand a = new SmartCommand(_command);
+            SmartCommand a = new SmartCommand(_updateCommand);
             a.SetParamValue("@ID", ID);
             a.SetParamNullValue("@ReceiptCompressed", Compress);
             a.SetParamValue("@Compressed", 1);
+            scope.ExecuteNonQuery(_updateCommand);
 
 
             return null;
@@ -371,7 +376,7 @@ namespace MELDADEX.RMS.DB
 
             byte[] bytes = encoding.GetBytes(value);
 
-            GZipStream strm = new GZipStream(new MemoryStream(new byte[value.Length]), CompressionMode.Decompress);
+            GZipStream strm = new GZipStream(new MemoryStream(encoding.GetBytes(value)), CompressionMode.Decompress);
 
             strm.Read(bytes, 0, bytes.Length);
             return encoding.GetString(bytes);
@@ -410,21 +415,24 @@ namespace MELDADEX.RMS.DB
 
         private static byte[] Compress(byte[] data)
         {
-            using (GZipStream strm = new GZipStream(new MemoryStream(data), CompressionMode.Decompress))
+            using (MemoryStream strm = new MemoryStream(data))
             {
-                // Reads in 5120-byte chunks until Read returns zero, then returns all bytes read
-                // as one array.
+                // Reads in 5120-byte chunks until Read returns zero, compresses them with GZip, then
+                // returns all compressed bytes as one array.
                 byte[] returD = new byte[5120];
 
                 using (MemoryStream mStream = new MemoryStream())
                 {
+                    GZipStream zip = new GZipStream(mStream, CompressionMode.Compress, true);
                     Int32 n = 0;
                     do
                     {
                         n = strm.Read(returD, 0, 5120);
                         if (n <= 0) break;
-                        mStream.Write(returD, 0, n);
+                        zip.Write(returD, 0, n);
                     } while (n > 0);
+                    // Closing the GZip stream writes its last block and trailer.
+                    zip.Dispose();
 
                     return mStream.ToArray(); 
                 }

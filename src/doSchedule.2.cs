@@ -48,7 +48,7 @@ namespace MELDADEX.RMS.DB
 			if (sqlGet == null)
 			{
 				sqlGet = scope.Database.GetSqlStringCommand(
-					"SELECT ID, Description,Increment " +
+					"SELECT ID, HQID, Description,Increment " +
 					"From Schedule " +
 					"WHERE (ID = @ScheduleID)");
 
@@ -124,9 +124,10 @@ namespace MELDADEX.RMS.DB
 		/// </summary>
 		internal static void CopyData(SmartDataReader reader, dorScheduleBase dor)
 		{
-			// Shared by the list queries, so every select feeding it has to return ID, Description
-			// and Increment.
+			// Shared by the list queries, so every select feeding it has to return ID, HQID,
+			// Description and Increment.
 			dor.ID = reader.GetInt32("ID");
+			dor.HQID = reader.GetInt32("HQID");
 			dor.Description = reader.GetString("Description");
 			// Stored minutes map to the option number: 15 gives 0, 30 gives 1, 60 gives 2. Any
 			// other value passes through unchanged before the cast. These numbers have to match

@@ -20,8 +20,7 @@ namespace MELDADEX.RMS.DB
 		#region "Building Queries"
 
 		/// <summary>
-		/// CopyData reads ID, Description and Increment from these columns. HQID is selected but
-		/// not copied.
+		/// CopyData reads ID, HQID, Description and Increment from these columns.
 		/// </summary>
 		public const string LIST_SELECT =
 			"A.ID,A.HQID, A.Description ,A.Increment ";
@@ -112,7 +111,7 @@ namespace MELDADEX.RMS.DB
 				for (int i = 0; i < query.SystFilters.Length; i++)
 				{
 					filter = query.SystFilters[i];
-					valueName = "@" + filter.Field;
+					valueName = "@" + filter.Field + i;
 					sqlDesc = FilterValue(filter);
 
 					orFields = null;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using MELDADEX.APP.DB;
 using Xunit;
@@ -38,6 +39,17 @@ namespace MELDADEX.RMS.DB.Tests
                     new object[] { d.ID, d.HQID, d.Code, d.Description, d.LocaleID, d.ExchangeRate, d.ExchangeRateStr, d.ConversionRate, d.ConversionRateStr });
                 d = o.Get(scope, gbp);
                 Assert.Equal(new object[] { "0.3", 3.3333333333, "3.3333333333" }, new object[] { d.ExchangeRateStr, d.ConversionRate, d.ConversionRateStr });
+                // A culture with a decimal comma gets the same rate.
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal(3.3333333333, o.Get(scope, gbp).ConversionRate);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
                 d = o.Get(scope, zero);
                 Assert.Equal(new object[] { 0.0, "0", 0.0, "0" }, new object[] { d.ExchangeRate, d.ExchangeRateStr, d.ConversionRate, d.ConversionRateStr });
                 Assert.Null(o.Get(scope, zero + 100));
@@ -132,6 +144,10 @@ namespace MELDADEX.RMS.DB.Tests
                 q.SortOrder = new[] { "Code DESC" };
                 Assert.Equal(new[] { "XCD" }, doCurrenciesList.Find(scope, q).Records.Select(r => r.Code));
                 Assert.Equal(3, doCurrenciesList.Find(scope, Query(0)).Records.Length);
+                // The conversion rate is computed, not stored: 1 / 2.7 = 0.370...
+                q = Query(0);
+                q.SystFilters = new[] { new rrFilterConditionSql("ConversionRate", rrFilterComparisionOperator.StartWith, "0.37") };
+                Assert.Equal(new[] { "XCD" }, doCurrenciesList.Find(scope, q).Records.Select(r => r.Code));
                 Assert.Throws<ArgumentNullException>(() => doCurrenciesList.Find(scope, null));
             }
         }

@@ -138,11 +138,12 @@ namespace MELDADEX.RMS.DB.Tests
 
                 db.Execute("UPDATE Item SET Quantity = 4 WHERE ID = @i", "@i", d.ID);
                 d.Description = "Changed";
+                d.Notes = "n2";
                 d.RecState = DataRecState.Modified;
                 o.Update(scope, d, ts.AddDays(1), false, true, 0);
                 read = o.Get(scope, d.ID, 0);
-                Assert.Equal(new object[] { "Changed", 4.0, ts.AddDays(1), ts, DataRecState.Unchanged },
-                    new object[] { read.Description, read.Quantity, d.LastUpdated, read.DateCreated, d.RecState });
+                Assert.Equal(new object[] { "Changed", "n2", 4.0, ts.AddDays(1), ts, DataRecState.Unchanged },
+                    new object[] { read.Description, read.Notes, read.Quantity, d.LastUpdated, read.DateCreated, d.RecState });
                 o.Update(scope, read, ts, true, true, 0);
             }
         }

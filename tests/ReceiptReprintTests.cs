@@ -135,6 +135,24 @@ namespace MELDADEX.RMS.DB.Tests
             }
         }
 
+        [Fact]
+        public void GetReceiptDataStoresTheReceiptCompressed()
+        {
+            Sources();
+            int id = History(30, 0, 0, 0, 3m);
+            using (SqlDatabaseScope scope = db.Scope())
+            {
+                var o = new doReceiptReprint();
+                Assert.Null(o.GetReceiptData(scope, 0, 0));
+                Assert.Equal(id, o.GetReceiptData(scope, id, 0).ID);
+                byte[] stored = (byte[])db.Execute("SELECT ReceiptCompressed FROM RRMPS_AccountHistory WHERE ID = @id AND Compressed = 1", "@id", id);
+                using (var text = new StreamReader(new GZipStream(new MemoryStream(stored), CompressionMode.Decompress), Encoding.ASCII))
+                    Assert.Equal("RECEIPT", text.ReadToEnd());
+                // Get on the same instance still reads the whole record.
+                Assert.Equal("Ann Lee", o.Get(scope, id, 0).Customer);
+            }
+        }
+
         private static string Packed(string text)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text);

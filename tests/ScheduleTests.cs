@@ -88,7 +88,7 @@ namespace MELDADEX.RMS.DB.Tests
             using (var scope = db.Scope())
             {
                 var o = new doSchedule();
-                var d = new dorSchedule { Description = "Old", Increment = ScheduleIncrement.Minutes15, RecState = DataRecState.New,
+                var d = new dorSchedule { Description = "Old", HQID = 7, Increment = ScheduleIncrement.Minutes15, RecState = DataRecState.New,
                     Listschedule = Segments(new[] { 1, 1, 1, 8, 12 }, new[] { 1, 2, 2, 8, 12 }, new[] { 1, 3, 3, 8, 12 }) };
                 o.Update(scope, new doaSchedule(d));
 
@@ -101,7 +101,7 @@ namespace MELDADEX.RMS.DB.Tests
                 o.Update(scope, new doaSchedule(read));
 
                 read = o.Get(scope, d.ID);
-                Assert.Equal(new object[] { "New", ScheduleIncrement.Minutes30 }, new object[] { read.Description, read.Increment });
+                Assert.Equal(new object[] { "New", ScheduleIncrement.Minutes30, 7 }, new object[] { read.Description, read.Increment, read.HQID });
                 Assert.Equal(new[] { "1 3 3 8 12", "4 2 5 8 20", "4 6 6 9 11" }, Stored(read));
             }
         }
