@@ -28,10 +28,15 @@ namespace MELDADEX.RMS.DB.Tests
             db.Execute("INSERT INTO Customer (AccountNumber, FirstName, LastName) VALUES (@a, @f, @l)", "@a", account, "@f", first, "@l", last);
         }
 
-        private static dorTokenListBase[] List(SqlDatabaseScope scope)
+        private static dolRecord<dorTokenListBase> Page(SqlDatabaseScope scope, int max = 0)
         {
             rrTable grid = tsTokenListBase.Build();
-            return doTokenList.Select(scope, new rrTableQuery(grid.Name, grid.Key, grid.Code), 0, null).Records;
+            return doTokenList.Select(scope, new rrTableQuery(grid.Name, grid.Key, grid.Code) { MaxRecords = max }, 0, null);
+        }
+
+        private static dorTokenListBase[] List(SqlDatabaseScope scope)
+        {
+            return Page(scope).Records;
         }
 
         private static Hashtable Token(int customer, string card, string token, DateTime? exp = null, int type = 2)
@@ -69,8 +74,7 @@ namespace MELDADEX.RMS.DB.Tests
                     new[] { row.CardNumber, row.AccountNumber, row.ProfileID, row.Store, row.Terminal, row.SecureCardData, row.FirstName, row.LastName, row.CardType, row.CardTypeId });
                 Assert.Equal(new DateTime(2024, 3, 1), row.TranDate);
                 Assert.Equal(new DateTime(2030, 12, 31), row.ExpDate);
-                rrTable grid = tsTokenListBase.Build();
-                dolRecord<dorTokenListBase> page = doTokenList.Select(scope, new rrTableQuery(grid.Name, grid.Key, grid.Code) { MaxRecords = 5 }, 0, null);
+                dolRecord<dorTokenListBase> page = Page(scope, 5);
                 Assert.Equal(new[] { 1, 1 }, new[] { page.RecordCount, page.PageCount });
             }
         }
