@@ -10,13 +10,13 @@ namespace MELDADEX.RMS.DB
 {
     /// <summary>
     /// Cashier list queries. Every method selects from Cashier as alias A, so filters and columns
-    /// must use the aliases that LIST_SELECT and SSS define.
+    /// must use the aliases that LIST_SELECT and LIST_JOINS define.
     /// </summary>
     public static class doCashiersList
     {
         /// <summary>
         /// Column list for the joined list query. The A, L, P, M and TP aliases must match the
-        /// joins in SSS, or the query will not compile on the server.
+        /// joins in LIST_JOINS, or the query will not compile on the server.
         /// </summary>
         public const string
         LIST_SELECT = "A.HQID,A.LastUpdated,A.Number,A.StoreID,A.ID,A.Name,A.Password,A.FloorLimit,"
@@ -28,26 +28,26 @@ namespace MELDADEX.RMS.DB
 
         /// <summary>
         /// Template for a one-row synthetic role. PrivilegesType is fixed at 0 so the row satisfies
-        /// the manager join condition in SSS.
+        /// the manager join condition in LIST_JOINS.
         /// </summary>
-        private const string PosHeader = "Select {0} As ID,{1} As Code,{2} As Name,0 As PrivilegesType,{3} as Privileges,\r\n                                    0 as OverShortLimitType,0 As MaxOverShortAmount,0 As MaxOverShortPercent";
+        private const string BUILT_IN_ROLE = "Select {0} As ID,{1} As Code,{2} As Name,0 As PrivilegesType,{3} as Privileges,\r\n                                    0 as OverShortLimitType,0 As MaxOverShortAmount,0 As MaxOverShortPercent";
         /// <summary>
-        /// The eight columns here must match PosHeader in count and order, or the UNION ALL in
-        /// mSSS_NORec fails.
+        /// The eight columns here must match BUILT_IN_ROLE in count and order, or the UNION ALL in
+        /// MANAGER_ROLES fails.
         /// </summary>
-        private const string PosSelect = "A.ID, A.Code, A.Name, A.PrivilegesType, A.Privileges, A.OverShortLimitType, A.MaxOverShortAmount, A.MaxOverShortPercent from MELDADEX_ApplicationRole A";
+        private const string APPLICATION_ROLES = "A.ID, A.Code, A.Name, A.PrivilegesType, A.Privileges, A.OverShortLimitType, A.MaxOverShortAmount, A.MaxOverShortPercent from MELDADEX_ApplicationRole A";
         /// <summary>
         /// Derived table M holds two synthetic roles with fixed IDs, followed by every application
         /// role. A cashier whose L.ManagerRoleID equals one of those fixed IDs gets that synthetic
         /// code and name instead of a table row.
         /// </summary>
-        private static readonly string mSSS_NORec = " (" + (string.Format(PosHeader, -91933321, "'<Full Access>'", "'<Full Access Role>'", "'00'") + "\r\n                                            UNION ALL " + string.Format(PosHeader, -19828853, "'<View Only Access>'", "'<View Only Access>'", "'00'") + "\r\n                                            UNION ALL SELECT " + (PosSelect + " ) M"));
+        private static readonly string MANAGER_ROLES = " (" + string.Format(BUILT_IN_ROLE, (int)RoleType.FullAccessRole, "'<Full Access>'", "'<Full Access Role>'", "'00'") + "\r\n                                            UNION ALL " + string.Format(BUILT_IN_ROLE, (int)RoleType.ViewOnlyAccessRole, "'<View Only Access>'", "'<View Only Access>'", "'00'") + "\r\n                                            UNION ALL SELECT " + APPLICATION_ROLES + " ) M";
         /// <summary>
         /// Every join is a left join, so cashiers with no taskpad, login role, POS role or manager
         /// role are still listed, with NULL in those columns. P only matches roles with
         /// PrivilegesType 1, and M only matches roles with PrivilegesType 0.
         /// </summary>
-        private static readonly string SSS = "LEFT OUTER JOIN Taskpad TP ON A.POSTaskpad = TP.ID LEFT OUTER JOIN MELDADEX_LoginRole L ON A.ID = L.CashierID LEFT JOIN MELDADEX_ApplicationRole P ON L.PosRoleID = P.ID AND P.PrivilegesType = 1 LEFT JOIN " + (mSSS_NORec + " ON L.ManagerRoleID = M.ID AND M.PrivilegesType = 0");
+        private static readonly string LIST_JOINS = "LEFT OUTER JOIN Taskpad TP ON A.POSTaskpad = TP.ID LEFT OUTER JOIN MELDADEX_LoginRole L ON A.ID = L.CashierID LEFT JOIN MELDADEX_ApplicationRole P ON L.PosRoleID = P.ID AND P.PrivilegesType = 1 LEFT JOIN " + MANAGER_ROLES + " ON L.ManagerRoleID = M.ID AND M.PrivilegesType = 0";
 
         /// <summary>
         /// Turns a condition value into a LIKE pattern. For "ann", Contains gives "%ann%", EndWith
@@ -69,7 +69,7 @@ namespace MELDADEX.RMS.DB
             }
         }
 
-        private static string BuildListFilterQuery(rrFilterConditionSql cond, string tmpparam, params string[] fields)
+        private static string BuildListFilterQuery(rrFilterConditionSql cond, string paramName, params string[] fields)
         {
             if (fields == null || fields.Length < 1)
                 return null;
@@ -80,7 +80,7 @@ namespace MELDADEX.RMS.DB
             {
                 if (index > 0)
                     stringBuilder.Append(" OR ");
-                stringBuilder.AppendFormat("A.{0} LIKE {1}", (object)fields[index], (object)tmpparam);
+                stringBuilder.AppendFormat("A.{0} LIKE {1}", fields[index], paramName);
                 ++index;
             }
             return stringBuilder.ToString();
@@ -92,7 +92,7 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         public static dolRecord<dorCashiersBase> Get(SqlDatabaseScope scope, rrTableQuery query, int ID, string param)
         {
-            string str1 = LIST_SELECT;
+            string fields = LIST_SELECT;
 
             // With no query given, a default query over the Cashier table is built.
             if (query == null)
@@ -101,11 +101,11 @@ namespace MELDADEX.RMS.DB
             // On MySql the AutoID column is read as well. The rest of the list must stay
             // identical to LIST_SELECT.
             if (AppSettings.Database.DatabaseType == DatabaseType.MySql)
-                str1 = "AutoID,A.HQID,A.LastUpdated,A.Number,A.StoreID,A.ID,A.Name,A.Password,A.FloorLimit,"
+                fields = "AutoID,A.HQID,A.LastUpdated,A.Number,A.StoreID,A.ID,A.Name,A.Password,A.FloorLimit,"
                        + "A.ReturnLimit,A.CashDrawerNumber,A.SecurityLevel,A.Privileges,A.EmailAddress,A.FailedLogonAttempts, A.MaxOverShortAmount,A.MaxOverShortPercent,A.OverShortLimitType,A.Telephone,A.PasswordChangedDate,A.PasswordResetFlag,A.Inactive,A.POSTaskpad, L.ID as LoginID,P.ID AS POSID,P.Code AS POSCode, M.ID as StoreManagerID,M.Code as StoreManagerCode,TP.TaskpadName";
 
 
-            rrSelectQuery selQuery = new rrSelectQuery(str1, SSS, TABLE_NAME);
+            rrSelectQuery selQuery = new rrSelectQuery(fields, LIST_JOINS, TABLE_NAME);
 
             // The last flag is true only when no positive ID was given.
             TableSelectBuilder builder = new TableSelectBuilder(scope, query, (ID <= 0));
@@ -157,86 +157,86 @@ namespace MELDADEX.RMS.DB
                 {
                     rrFilterConditionSql cond = systFilters[index];
                     string param = "@" + cond.Field + index;
-                    string str1 = BuildFilter(cond);
-                    string str2 = null;
+                    string pattern = BuildFilter(cond);
+                    string clause = null;
                     switch (cond.Field)
                     {
 
                         case "HQID":
-                            str2 = BuildListFilterQuery(cond, param, "HQID");
+                            clause = BuildListFilterQuery(cond, param, "HQID");
                             break;
                         case "LastUpdated":
-                            str2 = BuildListFilterQuery(cond, param, "LastUpdated");
+                            clause = BuildListFilterQuery(cond, param, "LastUpdated");
                             break;
                         case "Number":
-                            str2 = BuildListFilterQuery(cond, param, "Number");
+                            clause = BuildListFilterQuery(cond, param, "Number");
                             break;
                         case "StoreID":
-                            str2 = BuildListFilterQuery(cond, param, "StoreID");
+                            clause = BuildListFilterQuery(cond, param, "StoreID");
                             break;
                         case "ID":
-                            str2 = BuildListFilterQuery(cond, param, "ID");
+                            clause = BuildListFilterQuery(cond, param, "ID");
                             break;
                         case "Name":
-                            str2 = BuildListFilterQuery(cond, param, "Name");
+                            clause = BuildListFilterQuery(cond, param, "Name");
                             break;
                         case "Password":
-                            str2 = BuildListFilterQuery(cond, param, "Password");
+                            clause = BuildListFilterQuery(cond, param, "Password");
                             break;
                         case "FloorLimit":
-                            str2 = BuildListFilterQuery(cond, param, "FloorLimit");
+                            clause = BuildListFilterQuery(cond, param, "FloorLimit");
                             break;
                         case "ReturnLimit":
-                            str2 = BuildListFilterQuery(cond, param, "ReturnLimit");
+                            clause = BuildListFilterQuery(cond, param, "ReturnLimit");
                             break;
                         case "CashDrawerNumber":
-                            str2 = BuildListFilterQuery(cond, param, "CashDrawerNumber");
+                            clause = BuildListFilterQuery(cond, param, "CashDrawerNumber");
                             break;
                         case "SecurityLevel":
-                            str2 = BuildListFilterQuery(cond, param, "SecurityLevel");
+                            clause = BuildListFilterQuery(cond, param, "SecurityLevel");
                             break;
                         case "Privileges":
-                            str2 = BuildListFilterQuery(cond, param, "Privileges");
+                            clause = BuildListFilterQuery(cond, param, "Privileges");
                             break;
                         case "EmailAddress":
-                            str2 = BuildListFilterQuery(cond, param, "EmailAddress");
+                            clause = BuildListFilterQuery(cond, param, "EmailAddress");
                             break;
                         case "FailedLogonAttempts":
-                            str2 = BuildListFilterQuery(cond, param, "FailedLogonAttempts");
+                            clause = BuildListFilterQuery(cond, param, "FailedLogonAttempts");
                             break;
                         case "MaxOverShortAmount":
-                            str2 = BuildListFilterQuery(cond, param, "MaxOverShortAmount");
+                            clause = BuildListFilterQuery(cond, param, "MaxOverShortAmount");
                             break;
                         case "MaxOverShortPercent":
-                            str2 = BuildListFilterQuery(cond, param, "MaxOverShortPercent");
+                            clause = BuildListFilterQuery(cond, param, "MaxOverShortPercent");
                             break;
                         case "OverShortLimitType":
-                            str2 = BuildListFilterQuery(cond, param, "OverShortLimitType");
+                            clause = BuildListFilterQuery(cond, param, "OverShortLimitType");
                             break;
                         case "Telephone":
-                            str2 = BuildListFilterQuery(cond, param, "Telephone");
+                            clause = BuildListFilterQuery(cond, param, "Telephone");
                             break;
                         case "PasswordChangedDate":
-                            str2 = BuildListFilterQuery(cond, param, "PasswordChangedDate");
+                            clause = BuildListFilterQuery(cond, param, "PasswordChangedDate");
                             break;
                         case "PasswordResetFlag":
-                            str2 = BuildListFilterQuery(cond, param, "PasswordResetFlag");
+                            clause = BuildListFilterQuery(cond, param, "PasswordResetFlag");
                             break;
                         case "Inactive":
-                            str2 = BuildListFilterQuery(cond, param, "Inactive");
+                            clause = BuildListFilterQuery(cond, param, "Inactive");
                             break;
                         default:
                             break;
                     }
                     // Clauses are ANDed together. The first one opens the WHERE, and a parameter
                     // is added only for clauses that were kept.
-                    if (!string.IsNullOrEmpty(str2))
+                    if (!string.IsNullOrEmpty(clause))
                     {
                         if (filter.Length > 0)
-                            filter.AppendFormat(" AND ({0})", str2);
+                            filter.AppendFormat(" AND ({0})", clause);
                         else
-                            filter.AppendFormat("WHERE ({0})", str2);
-                        scope.Database.AddParameter(sqlCommand, param, str1);
+                            filter.AppendFormat("WHERE ({0})", clause);
+                        scope.Database.AddParameter(sqlCommand, param, pattern);
                     }
                     ++index;
                 }
@@ -247,14 +247,14 @@ namespace MELDADEX.RMS.DB
             // A positive MaxRecords caps the rows returned. The cap is reset at the end of the
             // same batch so it does not carry over to later commands on the connection.
             if (query.MaxRecords > 0)
-                stringBuilder.AppendFormat("SET ROWCOUNT {0} ; ", (object)query.MaxRecords);
+                stringBuilder.AppendFormat("SET ROWCOUNT {0} ; ", query.MaxRecords);
 
-            stringBuilder.AppendFormat("SELECT {0} ", (object)LIST_SELECT);
-            stringBuilder.AppendFormat("FROM {0} AS A ", (object)SQLQuery.WrapTableName(query.Name));
-            stringBuilder.AppendFormat("{0} {1} ", (object)SSS, (object)filter.ToString());
+            stringBuilder.AppendFormat("SELECT {0} ", LIST_SELECT);
+            stringBuilder.AppendFormat("FROM {0} AS A ", SQLQuery.WrapTableName(query.Name));
+            stringBuilder.AppendFormat("{0} {1} ", LIST_JOINS, filter.ToString());
 
             // With no sort order given, the query key is used as the ORDER BY expression.
-            stringBuilder.AppendFormat("ORDER BY {0} ", query.SortOrder == null ? (object)query.Key : (object)SQLQuery.BuildOrder(query.SortOrder));
+            stringBuilder.AppendFormat("ORDER BY {0} ", query.SortOrder == null ? query.Key : SQLQuery.BuildOrder(query.SortOrder));
 
             if (query.MaxRecords > 0)
                 stringBuilder.Append("; SET ROWCOUNT 0");
@@ -307,7 +307,7 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         public static List<dorCashiersBase> Select(ISqlDatabaseScope scope, rrTableQuery query, string filter, params SqlParamValue[] parameters)
         {
-            rrSelectQuery selQuery = new rrSelectQuery(LIST_SELECT, SSS, TABLE_NAME);
+            rrSelectQuery selQuery = new rrSelectQuery(LIST_SELECT, LIST_JOINS, TABLE_NAME);
 
             selQuery.Filter = filter;
             selQuery.Parameters = parameters;
