@@ -93,8 +93,8 @@ namespace MELDADEX.RMS.DB
 			con.Open();
 			using (SqlCommand cmd = con.CreateCommand())
 			{
-				SqlCommand sqlCommand1 = new SqlCommand("SELECT * FROM Configuration", con);
-				dt.Load(sqlCommand1.ExecuteReader());
+				cmd.CommandText = "SELECT * FROM Configuration";
+				dt.Load(cmd.ExecuteReader());
 				return dt;
 			}
 			}
@@ -229,7 +229,7 @@ namespace MELDADEX.RMS.DB
 			dor.Number = reader.GetNullString("Number");
 			dor.StoreID = reader.GetInt32("StoreID");
 			dor.Name = reader.GetNullString("Name");
-			dor.Password = doCashiers.EncryptOrDecrypt(reader.GetNullString("Password"));
+			dor.Password = doCashiers.DecryptPassword(reader.GetNullString("Password"));
 			dor.FloorLimit = reader.GetDecimal("FloorLimit");
 			dor.ReturnLimit = reader.GetDecimal("ReturnLimit");
 			dor.CashDrawerNumber = reader.GetEnum<DrawerNumber>("CashDrawerNumber");
@@ -251,7 +251,7 @@ namespace MELDADEX.RMS.DB
 			}
 		}
 
-		static string EncryptOrDecrypt(string password)
+		static string DecryptPassword(string password)
 		{
 			try
 			{
@@ -402,7 +402,7 @@ namespace MELDADEX.RMS.DB
 				if (reader.Read())
 					dor.LoginRoleID = reader.GetInt32("ID");
 			}
-			((dorObject)dor).AcceptChanges();
+			dor.AcceptChanges();
 		}
 
 		#endregion
@@ -458,7 +458,7 @@ namespace MELDADEX.RMS.DB
 			}
 			if (UpdateMELDADEX_LoginRole(scope, dor, timestamp) == 0)
 				InsertMELDADEX_LoginRole(scope, dor, timestamp);
-			((dorObject)dor).AcceptChanges();
+			dor.AcceptChanges();
 
 		}
 		#endregion Update
