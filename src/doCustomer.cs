@@ -41,22 +41,22 @@ namespace MELDADEX.RMS.DB
     {
       // Column list for the paged select. It starts as the base columns and gets a prefix
       // depending on the database type.
-      string fieldsIDHQIDTimeAcNumTitleFNmLNmCol_AcTpIDLimBCredBalGblCAdr1Adr2CtyStZpCtryPhnFaxMailStIDCstTx1Tx2Tx3Tx4Tx5Nm1Nm2Nm3Nm4Nm5Amt1Amt2Amt3Amt4Amt5Dt1Dt2Dt3Dt4Dt5;
+      string fields;
       //start normal fields
-      fieldsIDHQIDTimeAcNumTitleFNmLNmCol_AcTpIDLimBCredBalGblCAdr1Adr2CtyStZpCtryPhnFaxMailStIDCstTx1Tx2Tx3Tx4Tx5Nm1Nm2Nm3Nm4Nm5Amt1Amt2Amt3Amt4Amt5Dt1Dt2Dt3Dt4Dt5 = FIELDS_BASE;
+      fields = FIELDS_BASE;
       // These prefixes must follow the same database-type tests as Set. Otherwise Set asks for
       // AutoID or SyncGuid in a row that lacks them, or the reverse.
       if (AppSettings.Database.DatabaseType == DatabaseType.PostgreSql)
       {
-				fieldsIDHQIDTimeAcNumTitleFNmLNmCol_AcTpIDLimBCredBalGblCAdr1Adr2CtyStZpCtryPhnFaxMailStIDCstTx1Tx2Tx3Tx4Tx5Nm1Nm2Nm3Nm4Nm5Amt1Amt2Amt3Amt4Amt5Dt1Dt2Dt3Dt4Dt5 = "AutoID,SyncGuid," + FIELDS_BASE;
+				fields = "AutoID,SyncGuid," + FIELDS_BASE;
       }
       else if (AppSettings.Database.DatabaseType == DatabaseType.SQLServerSynch)
       {
-        fieldsIDHQIDTimeAcNumTitleFNmLNmCol_AcTpIDLimBCredBalGblCAdr1Adr2CtyStZpCtryPhnFaxMailStIDCstTx1Tx2Tx3Tx4Tx5Nm1Nm2Nm3Nm4Nm5Amt1Amt2Amt3Amt4Amt5Dt1Dt2Dt3Dt4Dt5 = "SyncGuid," + FIELDS_BASE;
+        fields = "SyncGuid," + FIELDS_BASE;
       }
 
       List<dorCustomerBase> l = new List<dorCustomerBase>();
-      rrSelectQuery q = new rrSelectQuery(fieldsIDHQIDTimeAcNumTitleFNmLNmCol_AcTpIDLimBCredBalGblCAdr1Adr2CtyStZpCtryPhnFaxMailStIDCstTx1Tx2Tx3Tx4Tx5Nm1Nm2Nm3Nm4Nm5Amt1Amt2Amt3Amt4Amt5Dt1Dt2Dt3Dt4Dt5);
+      rrSelectQuery q = new rrSelectQuery(fields);
       // The third argument is true only when ID is zero or negative.
       TableSelectBuilder build = new TableSelectBuilder(scope, query, (ID <= 0));
       int pages, count;
