@@ -30,7 +30,7 @@ namespace MELDADEX.RMS.DB
        #region -- Get methods --
 
         /// <summary>
-        /// Returns null when BuildPaging reports no page to read. If rowFrom comes back above zero,
+        /// Returns null when BuildPaging reports no page to read. If totalPages comes back above zero,
         /// it is replaced by CountPages before the result is returned.
         /// </summary>
         public static dolRecord<dorAccountTypeBase> Get(SqlDatabaseScope scope, rrTableQuery query,
@@ -41,8 +41,8 @@ namespace MELDADEX.RMS.DB
 
             rrSelectQuery select = new rrSelectQuery(LIST_SELECT);
             TableSelectBuilder builder = new TableSelectBuilder(scope, query, ID <= 0);
-            int rowFrom; int rowTo;
-            if (!builder.BuildPaging(select, ID, param, out rowFrom, out rowTo))
+            int totalPages; int totalRecords;
+            if (!builder.BuildPaging(select, ID, param, out totalPages, out totalRecords))
                 return null;
 
             List<dorAccountTypeBase> records = new List<dorAccountTypeBase>();
@@ -57,10 +57,10 @@ namespace MELDADEX.RMS.DB
                 }
             }
 
-            if (rowFrom > 0)
-                rowFrom = builder.CountPages(select, records.Count);
+            if (totalPages > 0)
+                totalPages = builder.CountPages(select, records.Count);
 
-            return new dolRecord<dorAccountTypeBase>(records.ToArray(), rowFrom, rowTo);
+            return new dolRecord<dorAccountTypeBase>(records.ToArray(), totalPages, totalRecords);
         }
 
         /// <summary>
