@@ -249,7 +249,6 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         private static void AddParamValues(SmartCommand cmd, dorAccountType dor)
         {
-            cmd.SetParamValue("@HQID", dor.HQID);
             cmd.SetParamValue("@Description", dor.Description);
             cmd.SetParamValue("@DateDueType", dor.DateDueType);
             cmd.SetParamValue("@GracePeriod", dor.GracePeriod);
