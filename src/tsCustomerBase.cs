@@ -28,7 +28,7 @@ namespace MELDADEX.RMS.DB
             // AccountNumber is the last constructor argument; tsTokenListBase relates to this
             // table by the name Customer and that column.
             rrTable t = new rrTable("Customer", rhCustomer.TableName, "ID", "AccountNumber");
-            Build(t); ;
+            Build(t);
             return t;
         }
 
