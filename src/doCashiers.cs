@@ -169,15 +169,15 @@ namespace MELDADEX.RMS.DB
 		{
 			if (selectCmd == null)
 			{
-				const string PRIV_CASE_CLAUSE = @"Select {0} As ID,{1} As Code,{2} As Name,0 As PrivilegesType,{3} as Privileges,
+				const string BUILT_IN_ROLE = @"Select {0} As ID,{1} As Code,{2} As Name,0 As PrivilegesType,{3} as Privileges,
                                     0 as OverShortLimitType,0 As MaxOverShortAmount,0 As MaxOverShortPercent";
-				string manager_roles = string.Format(PRIV_CASE_CLAUSE, (int)RoleType.FullAccessRole,
+				string manager_roles = string.Format(BUILT_IN_ROLE, (int)RoleType.FullAccessRole,
 																"'<Full Access>'",
 																"'<Full Access Role>'",
 																"'00'") +
 										@"
                                             UNION ALL " +
-										string.Format(PRIV_CASE_CLAUSE, (int)RoleType.ViewOnlyAccessRole,
+										string.Format(BUILT_IN_ROLE, (int)RoleType.ViewOnlyAccessRole,
 																"'<View Only Access>'",
 																"'<View Only Access>'",
 																"'00'") +
