@@ -404,37 +404,14 @@ namespace MELDADEX.RMS.DB
             // in local time. ToLocalTime treats a value of unspecified kind as universal. At
             // UTC+2, a stored 08:00 becomes 10:00 here. SaveParams converts back, so an unedited
             // value is saved as 08:00 again. Null dates stay null.
-            DateTime? saleStartDate = dor.SaleStartDate;
-            if (saleStartDate.HasValue)
-            {
-                dorItem dorItem = dor;
-                saleStartDate = dor.SaleStartDate;
-                DateTime local = saleStartDate.Value.ToLocalTime();
-                dorItem.SaleStartDate = new DateTime?(local);
-            }
-            saleStartDate = dor.SaleEndDate;
-            if (saleStartDate.HasValue)
-            {
-                dorItem dorItem = dor;
-                saleStartDate = dor.SaleEndDate;
-                DateTime local = saleStartDate.Value.ToLocalTime();
-                dorItem.SaleEndDate = new DateTime?(local);
-            }
-            saleStartDate = dor.BlockSalesBeforeDate;
-            if (saleStartDate.HasValue)
-            {
-                dorItem dorItem = dor;
-                saleStartDate = dor.BlockSalesBeforeDate;
-                DateTime local = saleStartDate.Value.ToLocalTime();
-                dorItem.BlockSalesBeforeDate = new DateTime?(local);
-            }
-            saleStartDate = dor.BlockSalesAfterDate;
-            if (!saleStartDate.HasValue)
-                return;
-            dorItem dorItem1 = dor;
-            saleStartDate = dor.BlockSalesAfterDate;
-            DateTime local1 = saleStartDate.Value.ToLocalTime();
-            dorItem1.BlockSalesAfterDate = new DateTime?(local1);
+            if (dor.SaleStartDate.HasValue)
+                dor.SaleStartDate = dor.SaleStartDate.Value.ToLocalTime();
+            if (dor.SaleEndDate.HasValue)
+                dor.SaleEndDate = dor.SaleEndDate.Value.ToLocalTime();
+            if (dor.BlockSalesBeforeDate.HasValue)
+                dor.BlockSalesBeforeDate = dor.BlockSalesBeforeDate.Value.ToLocalTime();
+            if (dor.BlockSalesAfterDate.HasValue)
+                dor.BlockSalesAfterDate = dor.BlockSalesAfterDate.Value.ToLocalTime();
         }
 
         private static void RelationRecord(SmartDataReader dr, dorItem dor)
