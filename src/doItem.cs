@@ -62,11 +62,11 @@ namespace MELDADEX.RMS.DB
             // This returns null, not an empty page, when BuildPaging reports false. Unlike the
             // other overloads, this one passes ID <= 0 to the builder instead of always true.
             if (!tableSelectBuilder.BuildPaging(select, ID, param, out pages, out recordCount))
-                return (dolRecord<dorItemBase>)null;
+                return null;
             SmartDataReader smartDataReader = new SmartDataReader(scope.ExecuteReader(tableSelectBuilder.Command), "Item");
             try
             {
-                while (((IDataReader)smartDataReader).Read())
+                while (smartDataReader.Read())
                 {
                     dorItemBase dorItemBase = new dorItemBase();
                     FillRecord(smartDataReader, dorItemBase, product);
@@ -76,7 +76,7 @@ namespace MELDADEX.RMS.DB
             finally
             {
                 if (smartDataReader != null)
-                    ((IDisposable)smartDataReader).Dispose();
+                    smartDataReader.Dispose();
             }
             // A page count of zero from BuildPaging is returned unchanged. Otherwise it is
             // recalculated from the number of rows actually read.
@@ -90,7 +90,7 @@ namespace MELDADEX.RMS.DB
           rrTableQuery query,
           int product)
         {
-            return Select(scope, query, product, (string)null, (SqlParamValue[])null);
+            return Select(scope, query, product, null, null);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace MELDADEX.RMS.DB
             SmartDataReader smartDataReader = new SmartDataReader(scope.ExecuteReader(tableSelectBuilder.Command), "Item");
             try
             {
-                while (((IDataReader)smartDataReader).Read())
+                while (smartDataReader.Read())
                 {
                     dorItemBase dorItemBase = new dorItemBase();
                     FillRecord(smartDataReader, dorItemBase, product);
@@ -125,7 +125,7 @@ namespace MELDADEX.RMS.DB
             finally
             {
                 if (smartDataReader != null)
-                    ((IDisposable)smartDataReader).Dispose();
+                    smartDataReader.Dispose();
             }
             return iTemS.ToArray();
         }
@@ -136,7 +136,7 @@ namespace MELDADEX.RMS.DB
           int product,
            bool relation)
         {
-            return Select(scope, query, product, relation, (string)null, (SqlParamValue[])null);
+            return Select(scope, query, product, relation, null, null);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace MELDADEX.RMS.DB
             SmartDataReader smartDataReader = new SmartDataReader(scope.ExecuteReader(tableSelectBuilder.Command), "Item");
             try
             {
-                while (((IDataReader)smartDataReader).Read())
+                while (smartDataReader.Read())
                 {
                     dorItem dorItem = new dorItem();
                     FillRecord(smartDataReader, dorItem, product);
@@ -189,7 +189,7 @@ namespace MELDADEX.RMS.DB
             finally
             {
                 if (smartDataReader != null)
-                    ((IDisposable)smartDataReader).Dispose();
+                    smartDataReader.Dispose();
             }
             return iTemS.ToArray();
         }
@@ -241,7 +241,7 @@ namespace MELDADEX.RMS.DB
             using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdRelation), "Item"))
             {
                 // If no row matches dor.ID, dor is left unchanged.
-                if (((IDataReader)dataReader).Read())
+                if (dataReader.Read())
                     RelationRecord(dataReader, dor);
             }
         }
@@ -513,7 +513,7 @@ namespace MELDADEX.RMS.DB
             finally
             {
                 if (dataReader != null)
-                    ((IDisposable)dataReader).Dispose();
+                    dataReader.Dispose();
             }
             // AcceptChanges runs only after the new row was read back. If anything above throws,
             // it is not reached and the record keeps its state.
@@ -699,10 +699,10 @@ namespace MELDADEX.RMS.DB
                 // value of unspecified kind as local, so at UTC+2 a local 10:00 is sent as 08:00.
                 // A null date is passed on as null. Reading with one product setting and saving
                 // with the other would shift the dates by the UTC offset.
-                cmd.SetParamNullValue("@SaleStartDate", dor.SaleStartDate.HasValue ? new DateTime?(dor.SaleStartDate.Value.ToUniversalTime()) : dor.SaleStartDate);
-                cmd.SetParamNullValue("@SaleEndDate", dor.SaleEndDate.HasValue ? new DateTime?(dor.SaleEndDate.Value.ToUniversalTime()) : dor.SaleEndDate);
-                cmd.SetParamNullValue("@BlockSalesBeforeDate", dor.BlockSalesBeforeDate.HasValue ? new DateTime?(dor.BlockSalesBeforeDate.Value.ToUniversalTime()) : dor.BlockSalesBeforeDate);
-                cmd.SetParamNullValue("@BlockSalesAfterDate", dor.BlockSalesAfterDate.HasValue ? new DateTime?(dor.BlockSalesAfterDate.Value.ToUniversalTime()) : dor.BlockSalesAfterDate);
+                cmd.SetParamNullValue("@SaleStartDate", dor.SaleStartDate.HasValue ? dor.SaleStartDate.Value.ToUniversalTime() : dor.SaleStartDate);
+                cmd.SetParamNullValue("@SaleEndDate", dor.SaleEndDate.HasValue ? dor.SaleEndDate.Value.ToUniversalTime() : dor.SaleEndDate);
+                cmd.SetParamNullValue("@BlockSalesBeforeDate", dor.BlockSalesBeforeDate.HasValue ? dor.BlockSalesBeforeDate.Value.ToUniversalTime() : dor.BlockSalesBeforeDate);
+                cmd.SetParamNullValue("@BlockSalesAfterDate", dor.BlockSalesAfterDate.HasValue ? dor.BlockSalesAfterDate.Value.ToUniversalTime() : dor.BlockSalesAfterDate);
             }
             else
             {
