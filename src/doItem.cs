@@ -158,11 +158,10 @@ namespace MELDADEX.RMS.DB
             };
             if (relation)
             {
-                rrSelectQuery rrSelectQuery = select;
                 // The relation columns and joins are added only when relation is set.
                 // RelationRecord reads those columns, so it must run under the same flag in the
                 // read loop below.
-                rrSelectQuery.Select = rrSelectQuery.Select + ", S.Code AS SupplierCode, TI.ItemLookupCode AS TagAlongCode, PI.ItemLookupCode AS ParentCode, IM.Title AS MessageCode, QD.ID AS QuantityDiscountItem";
+                select.Select = select.Select + ", S.Code AS SupplierCode, TI.ItemLookupCode AS TagAlongCode, PI.ItemLookupCode AS ParentCode, IM.Title AS MessageCode, QD.ID AS QuantityDiscountItem";
                 // The LEFT OUTER JOINs keep items that have no supplier, tag-along item, parent,
                 // message or Type 0 discount; the joined columns are then NULL. The
                 // QuantityDiscount join matches only discounts of Type 0.
@@ -546,10 +545,9 @@ namespace MELDADEX.RMS.DB
             // compares LastUpdated with itself, so any row with a non-NULL LastUpdated is updated
             // whatever another session did. When concurrency is on, the row is only updated if
             // LastUpdated still equals the value this record was loaded or last saved with.
-            DateTime? nullable = concurrency ? new DateTime?(dor.LastUpdated) : new DateTime?();
             SmartCommand smartCommand = new SmartCommand(cmdUpdate);
             smartCommand.SetParamValue("@ID", dor.ID);
-            smartCommand.SetParamNullValue("@TimeStamp", nullable);
+            smartCommand.SetParamNullValue("@TimeStamp", concurrency ? dor.LastUpdated : (DateTime?)null);
             smartCommand.SetParamValue("@LastUpdated", timestamp);
             SaveParams(smartCommand, dor, product);
             using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdUpdate), "Item"))
