@@ -56,7 +56,7 @@ namespace MELDADEX.RMS.DB
         {
             rrSelectQuery select = new rrSelectQuery("A.ID AS ID, A.HQID, A.LastUpdated, A.ItemLookupCode, A.Description, A.BinLocation, A.SubDescription1, A.SubDescription2, A.SubDescription3, A.ItemType, A.Price, A.Cost, A.Quantity, A.QuantityCommitted, A.DepartmentID, A.CategoryID" + ((product > 0) ? ", A.Active" : ", A.Inactive"));
             TableSelectBuilder tableSelectBuilder = new TableSelectBuilder(scope, query, ID <= 0);
-            var iTemS = new System.Collections.Generic.List<dorItemBase>();
+            var items = new System.Collections.Generic.List<dorItemBase>();
             int pages;
             int recordCount;
             // This returns null, not an empty page, when BuildPaging reports false. Unlike the
@@ -70,7 +70,7 @@ namespace MELDADEX.RMS.DB
                 {
                     dorItemBase dorItemBase = new dorItemBase();
                     FillRecord(smartDataReader, dorItemBase, product);
-                    iTemS.Add(dorItemBase);
+                    items.Add(dorItemBase);
                 }
             }
             finally
@@ -81,8 +81,8 @@ namespace MELDADEX.RMS.DB
             // A page count of zero from BuildPaging is returned unchanged. Otherwise it is
             // recalculated from the number of rows actually read.
             if (pages > 0)
-                pages = tableSelectBuilder.CountPages(select, iTemS.Count);
-            return new dolRecord<dorItemBase>(iTemS.ToArray(), pages, recordCount);
+                pages = tableSelectBuilder.CountPages(select, items.Count);
+            return new dolRecord<dorItemBase>(items.ToArray(), pages, recordCount);
         }
 
         public static dorItemBase[] Select(
@@ -111,7 +111,7 @@ namespace MELDADEX.RMS.DB
             };
             TableSelectBuilder tableSelectBuilder = new TableSelectBuilder(scope, query, true);
             tableSelectBuilder.BuildSelect(select);
-            var iTemS = new System.Collections.Generic.List<dorItemBase>();
+            var items = new System.Collections.Generic.List<dorItemBase>();
             SmartDataReader smartDataReader = new SmartDataReader(scope.ExecuteReader(tableSelectBuilder.Command), "Item");
             try
             {
@@ -119,7 +119,7 @@ namespace MELDADEX.RMS.DB
                 {
                     dorItemBase dorItemBase = new dorItemBase();
                     FillRecord(smartDataReader, dorItemBase, product);
-                    iTemS.Add(dorItemBase);
+                    items.Add(dorItemBase);
                 }
             }
             finally
@@ -127,7 +127,7 @@ namespace MELDADEX.RMS.DB
                 if (smartDataReader != null)
                     smartDataReader.Dispose();
             }
-            return iTemS.ToArray();
+            return items.ToArray();
         }
 
         public static dorItem[] Select(
@@ -172,7 +172,7 @@ namespace MELDADEX.RMS.DB
 
             TableSelectBuilder tableSelectBuilder = new TableSelectBuilder(scope, query, true);
             tableSelectBuilder.BuildSelect(select);
-            var iTemS = new System.Collections.Generic.List<dorItem>();
+            var items = new System.Collections.Generic.List<dorItem>();
             SmartDataReader smartDataReader = new SmartDataReader(scope.ExecuteReader(tableSelectBuilder.Command), "Item");
             try
             {
@@ -182,7 +182,7 @@ namespace MELDADEX.RMS.DB
                     FillRecord(smartDataReader, dorItem, product);
                     if (relation)
                         RelationRecord(smartDataReader, dorItem);
-                    iTemS.Add(dorItem);
+                    items.Add(dorItem);
                 }
             }
             finally
@@ -190,7 +190,7 @@ namespace MELDADEX.RMS.DB
                 if (smartDataReader != null)
                     smartDataReader.Dispose();
             }
-            return iTemS.ToArray();
+            return items.ToArray();
         }
 
         /// <summary>
