@@ -27,13 +27,13 @@ namespace MELDADEX.RMS.DB
         {
             rrSelectQuery selectQuery = new rrSelectQuery("A.*");
             // Any non-positive ID is passed on as true, so ID 0 and ID -1 take the same branch.
-            TableSelectBuilder cmd = new TableSelectBuilder(scope, query, (ID <= 0));
+            TableSelectBuilder builder = new TableSelectBuilder(scope, query, (ID <= 0));
             System.Collections.Generic.List<dorItemClassBase> list = new System.Collections.Generic.List<dorItemClassBase>();
             int pageCount;
             int rowCount;
-            if (!cmd.BuildPaging(selectQuery, ID, param, out pageCount, out rowCount))
+            if (!builder.BuildPaging(selectQuery, ID, param, out pageCount, out rowCount))
                 return null;
-            using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(cmd.Command), TABLE_NAME))
+            using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(builder.Command), TABLE_NAME))
             {
                 while (reader.Read())
                 {
@@ -45,7 +45,7 @@ namespace MELDADEX.RMS.DB
             // A page count of zero is kept. Any other count is recomputed from the rows actually
             // read.
             if (pageCount > 0)
-                pageCount = cmd.CountPages(selectQuery, list.Count);
+                pageCount = builder.CountPages(selectQuery, list.Count);
             return new dolRecord<dorItemClassBase>(list.ToArray(), pageCount, rowCount);
         }
 
