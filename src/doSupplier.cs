@@ -106,8 +106,8 @@ namespace MELDADEX.RMS.DB {
       TableSelectBuilder b = new TableSelectBuilder(scope, query, (ID <= 0));
 
       int pageCount;
-      int pageIndex;
-      if (!b.BuildPaging(selectCommand, ID, param, out pageCount, out pageIndex)) {
+      int recordCount;
+      if (!b.BuildPaging(selectCommand, ID, param, out pageCount, out recordCount)) {
         return null;
       }
 
@@ -125,7 +125,7 @@ namespace MELDADEX.RMS.DB {
       if (pageCount > 0) {
         pageCount = b.CountPages(selectCommand, dors.Count);
       }
-      return new dolRecord<dorSupplierBase>(dors.ToArray(), pageCount, pageIndex);
+      return new dolRecord<dorSupplierBase>(dors.ToArray(), pageCount, recordCount);
     }
 
     private SqlCommand cmdGetById = null;
