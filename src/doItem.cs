@@ -24,9 +24,9 @@ namespace MELDADEX.RMS.DB
 
         private SqlCommand cmdGet;
 
-        private SqlCommand cmdGetBase1;
+        private SqlCommand cmdGetBaseById;
 
-        private SqlCommand cmdGetBase2;
+        private SqlCommand cmdGetBaseByCode;
 
         private SqlCommand cmdRelation;
 
@@ -247,18 +247,18 @@ namespace MELDADEX.RMS.DB
 
         public dorItemBase GetBase(SqlDatabaseScope scope, int ID, int product)
         {
-            if (cmdGetBase1 == null)
+            if (cmdGetBaseById == null)
             {
                 // As in Get, the Active/Inactive choice is fixed by the first call on this
                 // instance.
-                cmdGetBase1 = scope.Database.GetSqlStringCommand("SELECT A.ID AS ID, A.HQID, A.LastUpdated, A.ItemLookupCode, A.Description, A.BinLocation, A.SubDescription1, A.SubDescription2, A.SubDescription3, A.ItemType, A.Price, A.Cost, A.Quantity, A.QuantityCommitted, A.DepartmentID, A.CategoryID" + ((product > 0) ? ", A.Active" : ", A.Inactive") + " FROM Item AS A WHERE (A.ID = @ID) ");
-                cmdGetBase1.Parameters.AddRange(new SqlParameter[1]
+                cmdGetBaseById = scope.Database.GetSqlStringCommand("SELECT A.ID AS ID, A.HQID, A.LastUpdated, A.ItemLookupCode, A.Description, A.BinLocation, A.SubDescription1, A.SubDescription2, A.SubDescription3, A.ItemType, A.Price, A.Cost, A.Quantity, A.QuantityCommitted, A.DepartmentID, A.CategoryID" + ((product > 0) ? ", A.Active" : ", A.Inactive") + " FROM Item AS A WHERE (A.ID = @ID) ");
+                cmdGetBaseById.Parameters.AddRange(new SqlParameter[1]
                 {
                     new SqlParameter("@ID", SqlDbType.Int)
                 });
             }
-            scope.Database.SetParamValue(cmdGetBase1, "@ID", ID);
-            using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdGetBase1), "Item"))
+            scope.Database.SetParamValue(cmdGetBaseById, "@ID", ID);
+            using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdGetBaseById), "Item"))
             {
                 dorItemBase dorItemBase = null;
                 // This returns null when no item has this ID.
@@ -273,19 +273,19 @@ namespace MELDADEX.RMS.DB
 
         public dorItemBase GetBase(SqlDatabaseScope scope, string ID, int product)
         {
-            if (cmdGetBase2 == null)
+            if (cmdGetBaseByCode == null)
             {
                 // The lookup goes by ItemLookupCode, not by the ID column. The width of 25 matches
                 // @ItemLookupCode in SaveParams. The Active/Inactive choice is fixed by the first
                 // call on this instance.
-                cmdGetBase2 = scope.Database.GetSqlStringCommand("SELECT A.ID AS ID, A.HQID, A.LastUpdated, A.ItemLookupCode, A.Description, A.BinLocation, A.SubDescription1, A.SubDescription2, A.SubDescription3, A.ItemType, A.Price, A.Cost, A.Quantity, A.QuantityCommitted, A.DepartmentID, A.CategoryID" + ((product > 0) ? ", A.Active" : ", A.Inactive") + " FROM Item AS A WHERE (A.ItemLookupCode = @ID) ");
-                cmdGetBase2.Parameters.AddRange(new SqlParameter[1]
+                cmdGetBaseByCode = scope.Database.GetSqlStringCommand("SELECT A.ID AS ID, A.HQID, A.LastUpdated, A.ItemLookupCode, A.Description, A.BinLocation, A.SubDescription1, A.SubDescription2, A.SubDescription3, A.ItemType, A.Price, A.Cost, A.Quantity, A.QuantityCommitted, A.DepartmentID, A.CategoryID" + ((product > 0) ? ", A.Active" : ", A.Inactive") + " FROM Item AS A WHERE (A.ItemLookupCode = @ID) ");
+                cmdGetBaseByCode.Parameters.AddRange(new SqlParameter[1]
                 {
                     new SqlParameter("@ID", SqlDbType.NVarChar, 25)
                 });
             }
-            scope.Database.SetParamValue(cmdGetBase2, "@ID", ID);
-            using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdGetBase2), "Item"))
+            scope.Database.SetParamValue(cmdGetBaseByCode, "@ID", ID);
+            using (SmartDataReader dataReader = new SmartDataReader(scope.ExecuteReader(cmdGetBaseByCode), "Item"))
             {
                 dorItemBase dorItemBase = null;
                 // This returns null when no item has this lookup code. Only the first row is read.
