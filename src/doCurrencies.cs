@@ -207,7 +207,7 @@ namespace MELDADEX.RMS.DB
                 if (reader.Read())
                 {
                     dor = new dorCurrencies();
-                    FillChunk1(reader, dor);
+                    FillDataRecord(reader, dor);
                 }
             }
             return dor;
@@ -218,7 +218,7 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         /// <param name="reader">The open Currency data reader.</param>
         /// <param name="dor">The DOR to be filled.</param>
-        internal static void FillChunk1(SmartDataReader reader, dorCurrenciesBase dor)
+        internal static void FillDataRecord(SmartDataReader reader, dorCurrenciesBase dor)
         {
             // ExchangeRate is read first because ConversionRate is derived from it below.
             double rate = reader.GetDouble("ExchangeRate");

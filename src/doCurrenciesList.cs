@@ -46,7 +46,7 @@ namespace MELDADEX.RMS.DB
                 {
                     dor = new dorCurrenciesBase();
 
-                    doCurrencies.FillChunk1(
+                    doCurrencies.FillDataRecord(
                         dr,
                         dor);
 
@@ -152,7 +152,7 @@ namespace MELDADEX.RMS.DB
                 {
                     dor = new dorCurrenciesBase();
 
-                    doCurrencies.FillChunk1(
+                    doCurrencies.FillDataRecord(
                         dr,
                         dor);
 
@@ -242,7 +242,7 @@ namespace MELDADEX.RMS.DB
 				{
 					dor = new dorCurrenciesBase();
 
-					doCurrencies.FillChunk1(
+					doCurrencies.FillDataRecord(
 						dr,
 						dor);
 
