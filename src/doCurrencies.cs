@@ -242,7 +242,7 @@ namespace MELDADEX.RMS.DB
                 dor.ConversionRate = Convert.ToSingle(1.0 / rate);
                 if (dor.ConversionRate.ToString(System.Globalization.CultureInfo.InvariantCulture).Contains("."))
                 {
-                    dor.ConversionRate = Convert.ToDouble(1.0 / rate);
+                    dor.ConversionRate = 1.0 / rate;
                 }
             }
             // Same rounding and trimming as ExchangeRateStr, so both strings use one format.
