@@ -18,7 +18,7 @@ namespace MELDADEX.RMS.DB
         /// SQL Select statement for future use<br />
         /// </summary>
         public const string LIST_SELECT = "ID,HQID, ExchangeRate, Description, Code, LocaleID, 1/NULLIF(ExchangeRate, 0) As ConversionRate";
-        private const string LIST_ALIAS = " ";
+        private const string LIST_JOIN = " ";
         private const string LIST_TABLE = "Currency";
 
 		/// <summary>
@@ -28,7 +28,7 @@ namespace MELDADEX.RMS.DB
         public static MELDADEX.APP.DB.dolRecord<dorCurrenciesBase> Get(
             MELDADEX.APP.DB.SqlDatabaseScope scope, rrTableQuery query, int ID, string param)
         {
-            rrSelectQuery selectQuery = new rrSelectQuery(LIST_SELECT, LIST_ALIAS, LIST_TABLE);
+            rrSelectQuery selectQuery = new rrSelectQuery(LIST_SELECT, LIST_JOIN, LIST_TABLE);
 			// An ID of zero or less selects list mode with paging. A positive ID reads that single
 			// record.
 			TableSelectBuilder builder = new TableSelectBuilder(scope, query, ID <= 0);
@@ -135,7 +135,7 @@ namespace MELDADEX.RMS.DB
 
             sqlQuery.AppendFormat("SELECT {0} ", LIST_SELECT);
             sqlQuery.AppendFormat("FROM {0} AS A ", SQLQuery.WrapTableName(query.Name));
-            sqlQuery.AppendFormat("{0} {1} ", LIST_ALIAS, filter.ToString());
+            sqlQuery.AppendFormat("{0} {1} ", LIST_JOIN, filter.ToString());
             // Without an explicit sort order, the query key is used as the ORDER BY text.
             sqlQuery.AppendFormat("ORDER BY {0} ",
                 (query.SortOrder == null ? query.Key : SQLQuery.BuildOrder(query.SortOrder)));
@@ -180,7 +180,7 @@ namespace MELDADEX.RMS.DB
 			return string.Format("{0}%", filter.Value);
         }
 
-		private static string ConvertConditionToString(rrFilterConditionSql filter, string field, params string[] selectColumns)
+		private static string ConvertConditionToString(rrFilterConditionSql filter, string paramKey, params string[] selectColumns)
         {
 			if (selectColumns == null || selectColumns.Length < 1)
 				return null;
@@ -192,7 +192,7 @@ namespace MELDADEX.RMS.DB
 				if (i > 0)
 					sb.Append(" OR ");
 
-				sb.AppendFormat("{0} LIKE {1}", selectColumns[i], field);
+				sb.AppendFormat("{0} LIKE {1}", selectColumns[i], paramKey);
 			}
 
 			return sb.ToString();
@@ -228,7 +228,7 @@ namespace MELDADEX.RMS.DB
 		{
 			System.Collections.Generic.List<dorCurrenciesBase> list = new System.Collections.Generic.List<dorCurrenciesBase>();
 
-			rrSelectQuery selectQuery = new rrSelectQuery(LIST_SELECT, LIST_ALIAS, LIST_TABLE);
+			rrSelectQuery selectQuery = new rrSelectQuery(LIST_SELECT, LIST_JOIN, LIST_TABLE);
 			selectQuery.Filter = filter;
 			selectQuery.Parameters = parameters;
 			TableSelectBuilder builder = new TableSelectBuilder(scope, query, true);
