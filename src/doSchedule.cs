@@ -242,7 +242,7 @@ namespace MELDADEX.RMS.DB
 					"( HQID, ScheduleID, StartDay,EndDay,StartTime,EndTime ) " +
 					"VALUES (@HQID, @ScheduleID, @StartDay,@EndDay,@StartTime,@EndTime )");
 
-				SetUpdateCommandParameters(sqlInsert);
+				SetSegmentCommandParameters(sqlInsert);
 
 				SetSegmentParamValues(new SmartCommand(sqlInsert), row, dor);
 
@@ -315,7 +315,7 @@ namespace MELDADEX.RMS.DB
 					sqlUpdate = scope.Database.GetSqlStringCommand(
 						"Delete from ScheduleSegment  WHERE (ScheduleID = @ScheduleID  AND StartDay=@StartDay AND  CAST(StartTime As DateTime)=Cast(@StartTime As DateTime))");
 
-					SetUpdateCommandParameters(sqlUpdate);
+					SetSegmentCommandParameters(sqlUpdate);
 
 					SetSegmentParamValues(new SmartCommand(sqlUpdate), row, dor);
 
@@ -340,7 +340,7 @@ namespace MELDADEX.RMS.DB
 
 					"WHERE (ScheduleID = @ScheduleID  AND StartDay=@StartDay AND  CAST(StartTime As DateTime)=Cast(@StartTime As DateTime))");
 
-				SetUpdateCommandParameters(sqlUpdate);
+				SetSegmentCommandParameters(sqlUpdate);
 
 				SetSegmentParamValues(new SmartCommand(sqlUpdate), row, dor);
 
@@ -362,7 +362,7 @@ namespace MELDADEX.RMS.DB
 					"INSERT INTO ScheduleSegment " +
 					"( HQID, ScheduleID, StartDay,EndDay,StartTime,EndTime ) " +
 					"VALUES (@HQID, @ScheduleID, @StartDay,@EndDay,@StartTime,@EndTime )");
-					SetUpdateCommandParameters(sqlUpdate);
+					SetSegmentCommandParameters(sqlUpdate);
 
 					SetSegmentParamValues(new SmartCommand(sqlUpdate), row, dor);
 
@@ -377,7 +377,7 @@ namespace MELDADEX.RMS.DB
 			dor.AcceptChanges();
 		}
 
-		private static void SetUpdateCommandParameters(SqlCommand cmd)
+		private static void SetSegmentCommandParameters(SqlCommand cmd)
 		{
 			cmd.Parameters.AddRange(new SqlParameter[]
 			{
