@@ -132,20 +132,20 @@ namespace MELDADEX.RMS.DB
 			// Stored minutes map to the option number: 15 gives 0, 30 gives 1, 60 gives 2. Any
 			// other value passes through unchanged before the cast. These numbers have to match
 			// the options SetParamValues turns back into 15, 30 and 60.
-			Int32 lb = reader.GetInt32("Increment");
-			switch (lb)
+			Int32 increment = reader.GetInt32("Increment");
+			switch (increment)
 			{
 				case 15:
-					lb = 0;
+					increment = 0;
 					break;
 				case 30:
-					lb = 1;
+					increment = 1;
 					break;
 				case 60:
-					lb = 2;
+					increment = 2;
 					break;
 			};
-			dor.Increment = (ScheduleIncrement)((Byte)lb);
+			dor.Increment = (ScheduleIncrement)increment;
 		}
 
 		#endregion // Get()
