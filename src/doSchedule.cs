@@ -228,10 +228,10 @@ namespace MELDADEX.RMS.DB
 
 			SetParamValues(new SmartCommand(sqlInsert), dor);
 
-			using (SmartDataReader scoID = new SmartDataReader(scope.ExecuteReader(sqlInsert), TABLE_NAME))
+			using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(sqlInsert), TABLE_NAME))
 			{
-				scoID.TestConcurrency(true);
-				dor.ID = scoID.GetInt32("ID");
+				reader.TestConcurrency(true);
+				dor.ID = reader.GetInt32("ID");
 			}
 
 			foreach (DataRow row in dor.Listschedule.Rows)
@@ -321,7 +321,6 @@ namespace MELDADEX.RMS.DB
 
 					using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(sqlUpdate), "ScheduleSegment"))
 					{
-						int int1 = reader.RecordsAffected;
 					}
 
 				}
