@@ -398,7 +398,7 @@ namespace MELDADEX.RMS.DB
 			// the row, not the schedule.
 			cmd.SetParamValue("@HQID", Convert.ToInt32(row["HQID"]));
 			// Rows copied from another schedule are written under this schedule's ID.
-			cmd.SetParamValue("@ScheduleID", Convert.ToInt32(dor.ID));
+			cmd.SetParamValue("@ScheduleID", dor.ID);
 			cmd.SetParamValue("@StartDay", Convert.ToInt32(row["StartDay"]));
 			cmd.SetParamValue("@EndDay", Convert.ToInt32(row["EndDay"]));
 			cmd.SetParamValue("@StartTime", Convert.ToDateTime(row["StartTime"]));
@@ -417,11 +417,9 @@ namespace MELDADEX.RMS.DB
 			// Maps the option name to stored minutes, e.g. Minutes30 gives 30 and Hours1 gives 60.
 			// A name outside the three cases writes 0.
 			Int32 lincr = 0;
-			string sincr = null;
 			cmd.SetParamValue("@HQID", dor.HQID);
 			cmd.SetParamValue("@Description", dor.Description);
-			sincr = dor.Increment.EnumToText();
-			switch (sincr)
+			switch (dor.Increment.EnumToText())
 			{
 				case "Minutes15":
 					{
