@@ -416,29 +416,29 @@ namespace MELDADEX.RMS.DB
 		{
 			// Maps the option name to stored minutes, e.g. Minutes30 gives 30 and Hours1 gives 60.
 			// A name outside the three cases writes 0.
-			Int32 lincr = 0;
+			Int32 minutes = 0;
 			cmd.SetParamValue("@HQID", dor.HQID);
 			cmd.SetParamValue("@Description", dor.Description);
 			switch (dor.Increment.EnumToText())
 			{
 				case "Minutes15":
 					{
-						lincr = 15;
+						minutes = 15;
 						break;
 					}
 				case "Minutes30":
 					{
-						lincr = 30;
+						minutes = 30;
 						break;
 					}
 				case "Hours1":
 					{
-						lincr = 60;
+						minutes = 60;
 						break;
 					}
 			};
 			
-			cmd.SetParamValue("@Increment", lincr);
+			cmd.SetParamValue("@Increment", minutes);
 		}
 
 		#endregion // "mapping fields, SetParamValues()"
