@@ -107,17 +107,17 @@ namespace MELDADEX.RMS.DB
         /// </summary>
         public recSchedule GetRecord()
         {
-            recSchedule li = new recSchedule();
-            li.ID = base.ID;
-            li.Description = this.Description;
-            li.Increment = this.Increment;
-            li.StartDay = this.StartDay;
-            li.EndDay = this.EndDay;
-            li.StartTime = this.StartTime;
-            li.EndTime = this.EndTime;
-            li.Listschedule = this.Listschedule;
-            li.Clearschedule = this.Clearschedule;
-            return li;
+            recSchedule rec = new recSchedule();
+            rec.ID = base.ID;
+            rec.Description = this.Description;
+            rec.Increment = this.Increment;
+            rec.StartDay = this.StartDay;
+            rec.EndDay = this.EndDay;
+            rec.StartTime = this.StartTime;
+            rec.EndTime = this.EndTime;
+            rec.Listschedule = this.Listschedule;
+            rec.Clearschedule = this.Clearschedule;
+            return rec;
         }
     }
 }
