@@ -98,10 +98,10 @@ namespace MELDADEX.RMS.DB
 			List<dorScheduleBase> dors = new List<dorScheduleBase>();
 
 			SqlCommand cmd = scope.Database.GetSqlStringCommand();
-			StringBuilder cmdb = new StringBuilder();
+			StringBuilder whereClause = new StringBuilder();
 
 			string valueName;
-			string sqlDesc;
+			string paramValue;
 			string sqlWhere;
 			string[] orFields;
 
@@ -112,7 +112,7 @@ namespace MELDADEX.RMS.DB
 				{
 					filter = query.SystFilters[i];
 					valueName = "@" + filter.Field + i;
-					sqlDesc = FilterValue(filter);
+					paramValue = FilterValue(filter);
 
 					orFields = null;
 
@@ -138,16 +138,16 @@ namespace MELDADEX.RMS.DB
 
 					if (!String.IsNullOrEmpty(sqlWhere))
 					{
-						if (cmdb.Length > 0)
+						if (whereClause.Length > 0)
 						{
-							cmdb.AppendFormat(" AND ({0})", sqlWhere);
+							whereClause.AppendFormat(" AND ({0})", sqlWhere);
 						}
 						else
 						{
-							cmdb.AppendFormat("WHERE ({0})", sqlWhere);
+							whereClause.AppendFormat("WHERE ({0})", sqlWhere);
 						}
 
-						scope.Database.AddParameter(cmd, valueName, sqlDesc);
+						scope.Database.AddParameter(cmd, valueName, paramValue);
 					}
 				}
 			}
@@ -165,7 +165,7 @@ namespace MELDADEX.RMS.DB
 			// The table comes from query.Name, not LIST_TABLE.
 			sql.AppendFormat("FROM {0} AS A ", SQLQuery.WrapTableName(query.Name));
 
-			sql.AppendFormat("{0} {1} ", LIST_JOIN, cmdb.ToString());
+			sql.AppendFormat("{0} {1} ", LIST_JOIN, whereClause.ToString());
 
 			// Sorted by query.Key when no sort order is given.
 			sql.AppendFormat("ORDER BY {0} ", (query.SortOrder == null) ? query.Key : SQLQuery.BuildOrder(query.SortOrder));
