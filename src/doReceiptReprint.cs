@@ -191,9 +191,9 @@ namespace MELDADEX.RMS.DB
 
             TableSelectBuilder Builder = new TableSelectBuilder(scope, query, ID <= 0);            
 
-            int TotalPages, CurrentPage;
+            int TotalPages, TotalRecords;
             // Callers get null here, not an empty list, so they must check for it.
-            if (!Builder.BuildPaging(Select, ID, param, out TotalPages, out CurrentPage)) { return null; }
+            if (!Builder.BuildPaging(Select, ID, param, out TotalPages, out TotalRecords)) { return null; }
 
             dorReceiptReprintBase Object;
             using (SmartDataReader r = new SmartDataReader(scope.ExecuteReader(Builder.Command), TABLE_NAME))
@@ -213,7 +213,7 @@ namespace MELDADEX.RMS.DB
             // recomputes it from the number of rows read on this page.
             if (TotalPages > 0) { TotalPages = Builder.CountPages(Select, List.Count); }
 
-            return new dolRecord<dorReceiptReprintBase>(List.ToArray(), TotalPages, CurrentPage);
+            return new dolRecord<dorReceiptReprintBase>(List.ToArray(), TotalPages, TotalRecords);
         }
 
         /// <summary>
