@@ -308,7 +308,7 @@ namespace MELDADEX.RMS.DB
             new SmartCommand(_receiptCommand).SetParamValue("@ID", ID);
 
             dorReceiptReprint ReceiptReprint = null;
-            Byte[] uncompressed = null;
+            Byte[] compressed = null;
 
             using (var r = new SmartDataReader(scope.ExecuteReader(_receiptCommand), TABLE_NAME))
             {
@@ -318,13 +318,13 @@ namespace MELDADEX.RMS.DB
                     ReceiptReprint.ID = r.GetInt32("ID");
                     // Encoding.ASCII replaces every character above 127 with '?', so accented or
                     // symbol characters in the receipt are lost at this step.
-                    uncompressed = Compress(Encoding.ASCII.GetBytes(r.GetString("ReceiptText")));
+                    compressed = Compress(Encoding.ASCII.GetBytes(r.GetString("ReceiptText")));
                 }
             }
 
             // The update runs once the reader is closed, as the scope has one connection.
             if (ReceiptReprint != null)
-                this.UpdateReceiptData(scope, ReceiptReprint.ID, product, uncompressed);
+                this.UpdateReceiptData(scope, ReceiptReprint.ID, product, compressed);
 
 
             return ReceiptReprint;
@@ -354,10 +354,10 @@ namespace MELDADEX.RMS.DB
                 _updateCommand.Parameters.AddRange(new[] { new SqlParameter("@Compressed", SqlDbType.Bit) });
             }
 
-            SmartCommand a = new SmartCommand(_updateCommand);
-            a.SetParamValue("@ID", ID);
-            a.SetParamNullValue("@ReceiptCompressed", Compress);
-            a.SetParamValue("@Compressed", 1);
+            SmartCommand command = new SmartCommand(_updateCommand);
+            command.SetParamValue("@ID", ID);
+            command.SetParamNullValue("@ReceiptCompressed", Compress);
+            command.SetParamValue("@Compressed", 1);
             scope.ExecuteNonQuery(_updateCommand);
 
 
@@ -419,7 +419,7 @@ namespace MELDADEX.RMS.DB
             {
                 // Reads in 5120-byte chunks until Read returns zero, compresses them with GZip, then
                 // returns all compressed bytes as one array.
-                byte[] returD = new byte[5120];
+                byte[] buffer = new byte[5120];
 
                 using (MemoryStream mStream = new MemoryStream())
                 {
@@ -427,9 +427,9 @@ namespace MELDADEX.RMS.DB
                     Int32 n = 0;
                     do
                     {
-                        n = strm.Read(returD, 0, 5120);
+                        n = strm.Read(buffer, 0, 5120);
                         if (n <= 0) break;
-                        zip.Write(returD, 0, n);
+                        zip.Write(buffer, 0, n);
                     } while (n > 0);
                     // Closing the GZip stream writes its last block and trailer.
                     zip.Dispose();
