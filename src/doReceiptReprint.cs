@@ -267,7 +267,6 @@ namespace MELDADEX.RMS.DB
             record.TranType = reader.GetInt16("TranType");
             record.TransactionType = reader.GetString("TransactionType");
             record.TransactionMode = reader.GetString("TransactionMode");
-            reader.GetString("ReceiptText");
             record.ReceiptText = reader.GetString("ReceiptText");
             record.Receiptcompressed = reader.GetBytes("Receiptcompressed");
             record.SignatureData = reader.GetBytes("SignatureData");
