@@ -290,13 +290,7 @@ namespace MELDADEX.RMS.DB
         {
             if (_receiptCommand == null)
             {
-                string Sql = "";
-                string Select = "";
-                string Where = "";
-                Select = " Select A.ID, A.ReceiptText From " + TABLE_NAME + " A ";
-                Where = " Where A.ID = @ID ";
-
-                Sql = Select + Where;
+                string Sql = " Select A.ID, A.ReceiptText From " + TABLE_NAME + " A  Where A.ID = @ID ";
 
                 _receiptCommand = scope.Database.GetSqlStringCommand(Sql);
                 _receiptCommand.Parameters.AddRange(new[] {
@@ -337,13 +331,7 @@ namespace MELDADEX.RMS.DB
         {
             if (_updateCommand == null)
             {
-                string Sql = "";
-                string Where = "";
-                string Update = "";
-                Update = " Update " + TABLE_NAME + " Set ReceiptCompressed =@ReceiptCompressed, Compressed=@Compressed";
-                Where = " Where ID = @ID ";
-
-                Sql = Update + Where;
+                string Sql = " Update " + TABLE_NAME + " Set ReceiptCompressed =@ReceiptCompressed, Compressed=@Compressed Where ID = @ID ";
 
                 _updateCommand = scope.Database.GetSqlStringCommand(Sql);
                 _updateCommand.Parameters.AddRange(new[] {
