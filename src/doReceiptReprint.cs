@@ -135,9 +135,9 @@ namespace MELDADEX.RMS.DB
                         ;
         /// <summary>
         /// These are the same joins, except that Transaction is matched on its ID column. They are
-        /// used when product is positive, together with Key_Order.
+        /// used when product is positive, together with Key_TranID.
         /// </summary>
-        private const string Field_From_NOLOCK =              
+        private const string Field_From_TranID =              
                         " Left Join [Transaction] T On A.TransactionNumber = T.ID And A.RMSTranType=0 "
                         + " Left Join [Order] O On A.TransactionNumber = O.ID And A.RMSTranType=1 "
                         + " Left Join [Order] L On A.TransactionNumber = L.ID And A.RMSTranType=2 "
@@ -151,11 +151,11 @@ namespace MELDADEX.RMS.DB
 
         /// <summary>
         /// Each alias:column pair mirrors the join column in the matching From string.
-        /// Key_Transaction goes with Field_From and Key_Order with Field_From_NOLOCK, so change
+        /// Key_Transaction goes with Field_From and Key_TranID with Field_From_TranID, so change
         /// them together.
         /// </summary>
         private const string Key_Transaction = "T:TransactionNumber;O:ID;L:ID";
-        private const string Key_Order = "T:ID;O:ID;L:ID";
+        private const string Key_TranID = "T:ID;O:ID;L:ID";
         /// <summary>
         /// Lists one page of card history, highest transaction number first. Returns null when
         /// paging cannot be built.
@@ -172,7 +172,7 @@ namespace MELDADEX.RMS.DB
             // only when it is both.
             if (product > 0)       
             {
-                 Select = new rrSelectQuery(Field_Select, Field_From_NOLOCK, Key_Order);
+                 Select = new rrSelectQuery(Field_Select, Field_From_TranID, Key_TranID);
 
                  Select.Filter = " A.TransactionNumber > 0 " +                                    
                                     "And (A.TransactionType <> 12)" +
@@ -224,7 +224,7 @@ namespace MELDADEX.RMS.DB
         {
             if (_command == null)
             {
-                string Sql = " Select " + Field_Select + " From " + TABLE_NAME + " A " + (product > 0 ? Field_From_NOLOCK : Field_From) + " Where A.ID = @ID ";
+                string Sql = " Select " + Field_Select + " From " + TABLE_NAME + " A " + (product > 0 ? Field_From_TranID : Field_From) + " Where A.ID = @ID ";
 
                 _command = scope.Database.GetSqlStringCommand(Sql);
                 _command.Parameters.AddRange(new[] {
