@@ -94,7 +94,7 @@ namespace MELDADEX.RMS.DB
                     }
                     // VAT details are loaded only when TaxSystem is 2. For any other value both
                     // fields stay null.
-                    if (reader.GetInt32("TaxSystem") == 2)
+                    if (reader.GetInt32("TaxSystem") == (int)TaxSystemEnum.ValueAdded)
                     {
                         ret.VATRegNumber = reader.GetString("VATRegistrationNumber");
                         ret.VATDetailID = reader.GetString("VATDetailID");
