@@ -73,7 +73,7 @@ namespace MELDADEX.RMS.DB
                 "AND A.CUSTACCOUNT = T.ACCOUNTNO INNER JOIN Customer ON T.ACCOUNTNO = Customer.AccountNumber","T;A;Customer");
 
 
-            TableSelectBuilder builder = new TableSelectBuilder(scope as ISqlDatabaseScope, query, ID <= 0);
+            TableSelectBuilder builder = new TableSelectBuilder(scope, query, ID <= 0);
             // Callers must handle the null returned here.
             if (!builder.BuildPaging(sql, ID, param, out totalPages, out totalRecords))
                 return null;
