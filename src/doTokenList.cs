@@ -194,21 +194,21 @@ namespace MELDADEX.RMS.DB
             List<int> lstMerchant = new List<int>();            
             List<int> lstCustomer = new List<int>();
           
-            SqlCommand cmd1  = scope.Database.GetSqlStringCommand("Select ID from PSCUSTOMERTOKEN Where TokenType = 0 ");
-            using (SmartDataReader reader1 = new SmartDataReader(scope.ExecuteReader(cmd1)))
+            SqlCommand selectMerchant = scope.Database.GetSqlStringCommand("Select ID from PSCUSTOMERTOKEN Where TokenType = 0 ");
+            using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(selectMerchant)))
             {
-               while (reader1.Read())
+               while (reader.Read())
                 {
-                    lstMerchant.Add(reader1.GetInt32("ID"));
+                    lstMerchant.Add(reader.GetInt32("ID"));
                 }
             }
 
-            SqlCommand cmd2 = scope.Database.GetSqlStringCommand("Select ID from PSCUSTOMERTOKEN Where TokenType = 1 ");
-            using (SmartDataReader reader2 = new SmartDataReader(scope.ExecuteReader(cmd2)))
+            SqlCommand selectCustomer = scope.Database.GetSqlStringCommand("Select ID from PSCUSTOMERTOKEN Where TokenType = 1 ");
+            using (SmartDataReader reader = new SmartDataReader(scope.ExecuteReader(selectCustomer)))
             {
-                while (reader2.Read())
+                while (reader.Read())
                 {
-                    lstCustomer.Add(reader2.GetInt32("ID"));
+                    lstCustomer.Add(reader.GetInt32("ID"));
                 }
             }
 
@@ -218,15 +218,15 @@ namespace MELDADEX.RMS.DB
                 // IDs come straight from the int column; for example, rows 4 and 9 give "Where ID
                 // in ( 4,9 )".
                 string strMerchantIDs = String.Join(",", lstMerchant);
-                SqlCommand cmd3 = scope.Database.GetSqlStringCommand("Update PSCUSTOMERTOKEN Set TokenType = 3 Where ID in ( " + strMerchantIDs + " )");
-                scope.ExecuteNonQuery(cmd3);
+                SqlCommand updateMerchant = scope.Database.GetSqlStringCommand("Update PSCUSTOMERTOKEN Set TokenType = 3 Where ID in ( " + strMerchantIDs + " )");
+                scope.ExecuteNonQuery(updateMerchant);
             }
                 
             if (lstCustomer.Count > 0)
             {
                 string strCustomerIDs = String.Join(",", lstCustomer);
-                SqlCommand cmd4 = scope.Database.GetSqlStringCommand("Update PSCUSTOMERTOKEN Set TokenType = 2 Where ID in ( " + strCustomerIDs + " )");
-                scope.ExecuteNonQuery(cmd4);
+                SqlCommand updateCustomer = scope.Database.GetSqlStringCommand("Update PSCUSTOMERTOKEN Set TokenType = 2 Where ID in ( " + strCustomerIDs + " )");
+                scope.ExecuteNonQuery(updateCustomer);
             }
                 
         }
