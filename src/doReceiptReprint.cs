@@ -195,17 +195,17 @@ namespace MELDADEX.RMS.DB
             // Callers get null here, not an empty list, so they must check for it.
             if (!Builder.BuildPaging(Select, ID, param, out TotalPages, out TotalRecords)) { return null; }
 
-            dorReceiptReprintBase Object;
+            dorReceiptReprintBase record;
             using (SmartDataReader r = new SmartDataReader(scope.ExecuteReader(Builder.Command), TABLE_NAME))
             {
                 while (r.Read())
                 {
-                    Object = new dorReceiptReprintBase();
+                    record = new dorReceiptReprintBase();
 
-                    Load(r, Object);
+                    Load(r, record);
                     
 
-                    List.Add(Object);
+                    List.Add(record);
                 }
             }
 

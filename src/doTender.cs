@@ -45,22 +45,22 @@ namespace MELDADEX.RMS.DB
                 Builder.BuildSingle(Select, ID);
             }
 
-            dorTender Object;
+            dorTender record;
 
             using (SmartDataReader r = new SmartDataReader(scope.Database.ExecuteReader(Builder.Command), TABLE_NAME))
             {
                 while (r.Read())
                 {
-                    Object = new dorTender();
+                    record = new dorTender();
 
-                    Object.ID = r.GetInt32("ID");
-                    Object.Code = r.GetString("Code");
-                    Object.Name = r.GetString("Description");
+                    record.ID = r.GetInt32("ID");
+                    record.Code = r.GetString("Code");
+                    record.Name = r.GetString("Description");
                     // AdditionalDetailType maps onto TenderType, and TenderType.Unknown is the
                     // fallback passed to GetEnum.
-                    Object.Type = r.GetEnum<TenderType>("AdditionalDetailType", TenderType.Unknown);
+                    record.Type = r.GetEnum<TenderType>("AdditionalDetailType", TenderType.Unknown);
 
-                    List.Add(Object);
+                    List.Add(record);
                 }
             }
 
