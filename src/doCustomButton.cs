@@ -80,12 +80,12 @@ namespace MELDADEX.RMS.DB
       if (cINS == null)
       {
         cINS = scope.Database.GetSqlStringCommand("INSERT INTO CustomButtons ( Number, Caption, Command, Description, Picture, HQID, Style, MaskColor, UseMask) VALUES (@Number, @Caption, @Command, @Description, @Picture, @HQID, @Style, @MaskColor, @UseMask)");
-        // This overload only declares the parameters. The overload called below supplies their
-        // values on every call.
-        cINS_params(cINS);
+        // This only declares the parameters. addInsertValues, called below, supplies their values
+        // on every call.
+        addInsertParameters(cINS);
       }
       SmartCommand c = new SmartCommand(cINS);
-      cINS_params(c, dor);
+      addInsertValues(c, dor);
       using (SmartDataReader dr = new SmartDataReader(scope.ExecuteReader(cINS), TABLE_NAME))
       {
         dr.TestConcurrency(false);
@@ -99,17 +99,17 @@ namespace MELDADEX.RMS.DB
       if (cUPD == null)
       {
         // Same timestamp guard as the delete. The SET list reuses the insert parameters declared
-        // by cINS_params.
+        // by addInsertParameters.
         cUPD = scope.Database.GetSqlStringCommand("UPDATE CustomButtons SET Number = @Number, Caption = @Caption, Command = @Command, Description = @Description, Picture = @Picture, HQID = @HQID, Style = @Style, MaskColor = @MaskColor, UseMask = @UseMask WHERE (ID = @ID) AND (DBTimeStamp = @TimeStamp)");
         cUPD.Parameters.AddRange(new SqlParameter[] { new SqlParameter("@ID", SqlDbType.Int), new SqlParameter("@TimeStamp", SqlDbType.Timestamp) });
         // @ID and @TimeStamp are added first, then the insert parameters. The names must stay
         // distinct from those.
-        cINS_params(cUPD);
+        addInsertParameters(cUPD);
       }
       SmartCommand c = new SmartCommand(cUPD);
       c.SetParamValue("@ID", dor.ID);
       c.SetParamNullValue("@TimeStamp", dor.TimeStamp);
-      cINS_params(c, dor);
+      addInsertValues(c, dor);
       using (SmartDataReader dr = new SmartDataReader(scope.ExecuteReader(cUPD), TABLE_NAME))
       {
         dr.TestConcurrency(false);
@@ -138,12 +138,12 @@ namespace MELDADEX.RMS.DB
           break;
       }
     }
-    private static void cINS_params(SqlCommand cINS)
+    private static void addInsertParameters(SqlCommand command)
     {
       // Caption and Description are sized 50 and Command 255. Picture is sent as the Image type.
-      cINS.Parameters.AddRange(new SqlParameter[] { new SqlParameter("@Number", SqlDbType.Int), new SqlParameter("@Caption", SqlDbType.NVarChar, 50), new SqlParameter("@Command", SqlDbType.NVarChar, 255), new SqlParameter("@Description", SqlDbType.NVarChar, 50), new SqlParameter("@Picture", SqlDbType.Image), new SqlParameter("@HQID", SqlDbType.Int), new SqlParameter("@Style", SqlDbType.Int), new SqlParameter("@MaskColor", SqlDbType.Int), new SqlParameter("@UseMask", SqlDbType.Bit) });
+      command.Parameters.AddRange(new SqlParameter[] { new SqlParameter("@Number", SqlDbType.Int), new SqlParameter("@Caption", SqlDbType.NVarChar, 50), new SqlParameter("@Command", SqlDbType.NVarChar, 255), new SqlParameter("@Description", SqlDbType.NVarChar, 50), new SqlParameter("@Picture", SqlDbType.Image), new SqlParameter("@HQID", SqlDbType.Int), new SqlParameter("@Style", SqlDbType.Int), new SqlParameter("@MaskColor", SqlDbType.Int), new SqlParameter("@UseMask", SqlDbType.Bit) });
     }
-    private static void cINS_params(SmartCommand c, dorCustomButton dor)
+    private static void addInsertValues(SmartCommand c, dorCustomButton dor)
     {
       c.SetParamValue("@Number", dor.Number);
       c.SetParamValue("@Caption", dor.Caption);
