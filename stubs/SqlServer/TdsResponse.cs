@@ -23,8 +23,6 @@ namespace SqlServerStandIn
         }
 
         public void Byte(byte b) => w.Write(b);
-        public void UShort(int v) => w.Write((ushort)v);
-        public void Int(int v) => w.Write(v);
         public void Bytes(byte[] b) => w.Write(b);
 
         private void BVarChar(string s)
@@ -216,8 +214,6 @@ namespace SqlServerStandIn
                     break;
             }
         }
-
-        public bool IsEmpty => buffer.Length == 0;
 
         /// <summary>Sends the tokens as tabular-result packets (type 4), the last one marked end-of-message.</summary>
         public void Send(Stream stream, int packetSize, int spid, byte type = 0x04)
