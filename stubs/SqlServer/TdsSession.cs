@@ -134,10 +134,10 @@ namespace SqlServerStandIn
         }
 
         /// <summary>LOGIN7: any user and password; the database (Initial Catalog) picks the catalog.</summary>
-        private void Login(byte[] p, TdsResponse response)
+        private void Login(byte[] payload, TdsResponse response)
         {
-            string Field(int at) => Encoding.Unicode.GetString(p, BitConverter.ToUInt16(p, at), 2 * BitConverter.ToUInt16(p, at + 2));
-            int requested = BitConverter.ToInt32(p, 8);
+            string Field(int at) => Encoding.Unicode.GetString(payload, BitConverter.ToUInt16(payload, at), 2 * BitConverter.ToUInt16(payload, at + 2));
+            int requested = BitConverter.ToInt32(payload, 8);
             string database = Field(68);
             if (database.Length == 0) database = "master";
             catalog = server.GetCatalog(database);
