@@ -56,8 +56,6 @@ namespace MELDADEX.RMS.DB.Tests
             return db.Scope();
         }
 
-        // The jobs
-
         [Fact]
         public void SelectListsTheLatestTokenPerAccountAndCard()
         {
@@ -205,8 +203,6 @@ namespace MELDADEX.RMS.DB.Tests
             Assert.Equal("C", t.Columns[4].Relations["Number"].Table);
             Assert.Equal("CT", t.Columns[7].Relations["AccountNumber"].Table);
         }
-
-        // The rules they rest on
 
         [Fact]
         public void SelectLeavesOutIncompleteAndUnknownCustomerGroups()
