@@ -58,9 +58,9 @@ namespace MELDADEX.RMS.DB.Tests
                 dorItemTax i = doItemTax.Select(scope, null, 0, null).Records.Single();
                 Assert.Equal(new object[] { it, "IT", "Item tax", 3 }, new object[] { i.ID, i.Code, i.Description, i.HQID });
                 Assert.Equal(new[] { "T1", "T2" }, doTax.Select(scope, null, 0, null).Records.Select(r => r.Code));
-                dorTax x = doTax.Select(scope, null, t, null).Records.Single();
-                Assert.Equal(new object[] { "T2", "City", 5 }, new object[] { x.Code, x.Description, x.HQID });
-                Assert.NotNull(x.TimeStamp);
+                dorTax tax = doTax.Select(scope, null, t, null).Records.Single();
+                Assert.Equal(new object[] { "T2", "City", 5 }, new object[] { tax.Code, tax.Description, tax.HQID });
+                Assert.NotNull(tax.TimeStamp);
             }
         }
 
