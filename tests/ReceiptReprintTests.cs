@@ -93,9 +93,9 @@ namespace MELDADEX.RMS.DB.Tests
                 Assert.Equal(1.5m, r.TipAmount);
                 Assert.Equal(77, r.TokenID);
                 Assert.Equal((short)2, r.DeviceType);
-                doReceiptReprint product = new doReceiptReprint();
-                Assert.Equal("Bob Ray", product.Get(scope, id, 1).Customer);
-                Assert.Null(product.Get(scope, id + 1000, 1));
+                doReceiptReprint dao = new doReceiptReprint();
+                Assert.Equal("Bob Ray", dao.Get(scope, id, 1).Customer);
+                Assert.Null(dao.Get(scope, id + 1000, 1));
             }
         }
 
