@@ -46,15 +46,15 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void GetReadsTheExtendedColumnsOrNull()
         {
-            int a = Class("G1");
+            int id = Class("G1");
             using (var scope = db.Scope())
             {
                 var o = new doItemClass();
-                dorItemClass d = o.Get(scope, a);
+                dorItemClass d = o.Get(scope, id);
                 Assert.Equal(new object[] { "G1", ItemClassType.NonInventory, "Sub", "", 4.75m, 3, (byte)5, null },
                     new object[] { d.ItemLookupCode, d.ClassType, d.SubDescription1, d.SubDescription2, d.Price, d.TaxID, d.BarcodeFormat, d.Notes });
                 Assert.NotNull(d.TimeStamp);
-                Assert.Null(o.Get(scope, a + 100));
+                Assert.Null(o.Get(scope, id + 100));
             }
         }
 

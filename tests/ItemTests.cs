@@ -92,16 +92,16 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void GetAndGetBaseReadOneItemOrNull()
         {
-            int a = Item("GET1");
+            int id = Item("GET1");
             using (var scope = db.Scope())
             {
                 var o = new doItem();
-                dorItem d = o.Get(scope, a, 0);
+                dorItem d = o.Get(scope, id, 0);
                 Assert.Equal(new object[] { "GET1", "ext", "note", null }, new object[] { d.ItemLookupCode, d.ExtendedDescription, d.Notes, d.SaleStartDate });
-                Assert.Null(o.Get(scope, a + 100, 0));
-                Assert.Equal("D GET1", o.GetBase(scope, a, 0).Description);
-                Assert.Null(o.GetBase(scope, a + 100, 0));
-                Assert.Equal(a, o.GetBase(scope, "GET1", 0).ID);
+                Assert.Null(o.Get(scope, id + 100, 0));
+                Assert.Equal("D GET1", o.GetBase(scope, id, 0).Description);
+                Assert.Null(o.GetBase(scope, id + 100, 0));
+                Assert.Equal(id, o.GetBase(scope, "GET1", 0).ID);
                 Assert.Null(o.GetBase(scope, "NONE", 0));
             }
         }
@@ -151,24 +151,24 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void ConcurrencyRefusesItemsChangedSinceTheyWereRead()
         {
-            int a = Item("CON");
+            int id = Item("CON");
             using (var scope = db.Scope())
             {
                 var o = new doItem();
-                dorItem d = o.Get(scope, a, 0);
-                db.Execute("UPDATE Item SET LastUpdated = '2030-01-01' WHERE ID = @i", "@i", a);
+                dorItem d = o.Get(scope, id, 0);
+                db.Execute("UPDATE Item SET LastUpdated = '2030-01-01' WHERE ID = @i", "@i", id);
                 Assert.Throws<DBConcurrencyException>(() => o.Update(scope, d, DateTime.Now, true, true, 0));
                 o.Update(scope, d, DateTime.Now, false, true, 0);
                 d.Description = "Mine";
                 d.RecState = DataRecState.Modified;
                 Assert.Throws<DBConcurrencyException>(() => o.Update(scope, d, new DateTime(2031, 1, 1), false, true, 0));
-                Assert.Equal(new object[] { DataRecState.Modified, "D CON" }, new object[] { d.RecState, o.Get(scope, a, 0).Description });
+                Assert.Equal(new object[] { DataRecState.Modified, "D CON" }, new object[] { d.RecState, o.Get(scope, id, 0).Description });
                 o.Update(scope, d, new DateTime(2031, 1, 1), false, false, 0);
                 d.Description = "Again";
                 d.RecState = DataRecState.Modified;
                 o.Update(scope, d, new DateTime(2032, 1, 1), false, true, 0);
-                Assert.Equal("Again", o.Get(scope, a, 0).Description);
-                db.Execute("DELETE FROM Item WHERE ID = @i", "@i", a);
+                Assert.Equal("Again", o.Get(scope, id, 0).Description);
+                db.Execute("DELETE FROM Item WHERE ID = @i", "@i", id);
                 d.RecState = DataRecState.Modified;
                 Assert.Throws<DBConcurrencyException>(() => o.Update(scope, d, DateTime.Now, false, false, 0));
                 d.RecState = DataRecState.Unchanged;

@@ -44,15 +44,15 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void GetReadsTheSupplierAndItsAddressOrNull()
         {
-            int a = Supplier("G1");
+            int id = Supplier("G1");
             using (var scope = db.Scope())
             {
                 var o = new doSupplier();
-                dorSupplier d = o.Get(scope, a);
+                dorSupplier d = o.Get(scope, id);
                 var x = d.Address;
-                Assert.Equal(new object[] { a, 2, "G1", "Acme", "Jo", 3, "A1", "A2", "Town", "ST", "12345", "CA", "555", "556", "a@b.c" },
+                Assert.Equal(new object[] { id, 2, "G1", "Acme", "Jo", 3, "A1", "A2", "Town", "ST", "12345", "CA", "555", "556", "a@b.c" },
                     new object[] { d.ID, d.HQID, d.Code, d.Name, d.Contact, d.CurrencyID, x.Address1, x.Address2, x.City, x.State, x.Zip, x.Country, x.Phone, x.Fax, x.EMail });
-                Assert.Null(o.Get(scope, a + 100));
+                Assert.Null(o.Get(scope, id + 100));
             }
         }
 
@@ -98,24 +98,24 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void ListConcurrencyRefusesAStaleTimeStamp()
         {
-            int a = Entry(30, 1);
+            int id = Entry(30, 1);
             using (var scope = db.Scope())
             {
                 var o = new doSupplierList();
-                dorSupplierList mine = o.Get(scope, a), theirs = o.Get(scope, a);
+                dorSupplierList mine = o.Get(scope, id), theirs = o.Get(scope, id);
                 theirs.Cost = 9m;
                 theirs.RecState = DataRecState.Modified;
                 o.Update(scope, theirs, true);
                 mine.Cost = 7m;
                 mine.RecState = DataRecState.Modified;
                 Assert.Throws<DBConcurrencyException>(() => o.Update(scope, mine, true));
-                Assert.Equal(new object[] { DataRecState.Modified, 9m }, new object[] { mine.RecState, o.Get(scope, a).Cost });
+                Assert.Equal(new object[] { DataRecState.Modified, 9m }, new object[] { mine.RecState, o.Get(scope, id).Cost });
                 o.Update(scope, mine, false);
                 mine.Cost = 8m;
                 mine.RecState = DataRecState.Modified;
                 o.Update(scope, mine, true);
-                Assert.Equal(8m, o.Get(scope, a).Cost);
-                db.Execute("DELETE FROM SupplierList WHERE ID = @i", "@i", a);
+                Assert.Equal(8m, o.Get(scope, id).Cost);
+                db.Execute("DELETE FROM SupplierList WHERE ID = @i", "@i", id);
                 mine.RecState = DataRecState.Modified;
                 Assert.Throws<DBConcurrencyException>(() => o.Update(scope, mine, false));
             }
