@@ -22,7 +22,7 @@ namespace SqlServerStandIn
             this.variables = variables;
         }
 
-        /// <summary>Types of the result columns in order; null when a SELECT * cannot be expanded.</summary>
+        /// <summary>Types of the result columns in order; empty when a SELECT * cannot be expanded.</summary>
         public List<SqlType> ResultTypes(QueryExpression q) =>
             Columns(q, new List<(string, List<(string, SqlType)>)>())?.Select(c => c.type).ToList() ?? new List<SqlType>();
 
