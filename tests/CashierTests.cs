@@ -146,7 +146,7 @@ namespace MELDADEX.RMS.DB.Tests
         }
 
         [Fact]
-        public void SecurityJobs()
+        public void LogonPasswordRolesConfigurationAndTimeCardReachTheirTables()
         {
             int a = Add("S1", "Sam", Cryptographer.Encrypt("old")), b = Add("S2", "Sue");
             db.Execute("DELETE FROM MELDADEX_LoginRole");
