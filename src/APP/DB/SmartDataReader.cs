@@ -11,7 +11,7 @@ namespace MELDADEX.APP.DB
     /// instead. A value is converted to the type asked for, so a smallint column reads with
     /// GetInt32.
     /// </summary>
-    public class SmartDataReader : IDataReader, IDisposable
+    public class SmartDataReader : IDisposable
     {
         private readonly IDataReader reader;
         private readonly string tableName;
@@ -95,12 +95,14 @@ namespace MELDADEX.APP.DB
 
         public DateTime? GetNullDateTime(string name)
         {
-            return Value(name) == null ? (DateTime?)null : Get<DateTime>(name);
+            object value = Value(name);
+            return value == null ? (DateTime?)null : As<DateTime>(value);
         }
 
         public int? GetNullInt32(string name)
         {
-            return Value(name) == null ? (int?)null : Get<int>(name);
+            object value = Value(name);
+            return value == null ? (int?)null : As<int>(value);
         }
 
         /// <summary>
@@ -237,166 +239,17 @@ namespace MELDADEX.APP.DB
         private T Get<T>(string name)
         {
             object value = Value(name);
-            if (value == null)
-                return default(T);
+            return value == null ? default(T) : As<T>(value);
+        }
+
+        /// <summary>
+        /// A column value that is not NULL, converted to T.
+        /// </summary>
+        private static T As<T>(object value)
+        {
             if (value is T)
                 return (T)value;
             return (T)Convert.ChangeType(value, typeof(T), CultureInfo.CurrentCulture);
         }
-
-        #region IDataReader
-
-        int IDataReader.Depth
-        {
-            get { return reader.Depth; }
-        }
-
-        bool IDataReader.IsClosed
-        {
-            get { return reader.IsClosed; }
-        }
-
-        int IDataRecord.FieldCount
-        {
-            get { return reader.FieldCount; }
-        }
-
-        object IDataRecord.this[int i]
-        {
-            get { return reader[i]; }
-        }
-
-        object IDataRecord.this[string name]
-        {
-            get { return reader[name]; }
-        }
-
-        void IDataReader.Close()
-        {
-            reader.Close();
-        }
-
-        DataTable IDataReader.GetSchemaTable()
-        {
-            return reader.GetSchemaTable();
-        }
-
-        bool IDataReader.NextResult()
-        {
-            ordinals = null;
-            return reader.NextResult();
-        }
-
-        bool IDataRecord.GetBoolean(int i)
-        {
-            return reader.GetBoolean(i);
-        }
-
-        byte IDataRecord.GetByte(int i)
-        {
-            return reader.GetByte(i);
-        }
-
-        long IDataRecord.GetBytes(int i, long fieldOffset, byte[] buffer, int bufferoffset, int length)
-        {
-            return reader.GetBytes(i, fieldOffset, buffer, bufferoffset, length);
-        }
-
-        char IDataRecord.GetChar(int i)
-        {
-            return reader.GetChar(i);
-        }
-
-        long IDataRecord.GetChars(int i, long fieldoffset, char[] buffer, int bufferoffset, int length)
-        {
-            return reader.GetChars(i, fieldoffset, buffer, bufferoffset, length);
-        }
-
-        IDataReader IDataRecord.GetData(int i)
-        {
-            return reader.GetData(i);
-        }
-
-        string IDataRecord.GetDataTypeName(int i)
-        {
-            return reader.GetDataTypeName(i);
-        }
-
-        DateTime IDataRecord.GetDateTime(int i)
-        {
-            return reader.GetDateTime(i);
-        }
-
-        decimal IDataRecord.GetDecimal(int i)
-        {
-            return reader.GetDecimal(i);
-        }
-
-        double IDataRecord.GetDouble(int i)
-        {
-            return reader.GetDouble(i);
-        }
-
-        Type IDataRecord.GetFieldType(int i)
-        {
-            return reader.GetFieldType(i);
-        }
-
-        float IDataRecord.GetFloat(int i)
-        {
-            return reader.GetFloat(i);
-        }
-
-        Guid IDataRecord.GetGuid(int i)
-        {
-            return reader.GetGuid(i);
-        }
-
-        short IDataRecord.GetInt16(int i)
-        {
-            return reader.GetInt16(i);
-        }
-
-        int IDataRecord.GetInt32(int i)
-        {
-            return reader.GetInt32(i);
-        }
-
-        long IDataRecord.GetInt64(int i)
-        {
-            return reader.GetInt64(i);
-        }
-
-        string IDataRecord.GetName(int i)
-        {
-            return reader.GetName(i);
-        }
-
-        int IDataRecord.GetOrdinal(string name)
-        {
-            return reader.GetOrdinal(name);
-        }
-
-        string IDataRecord.GetString(int i)
-        {
-            return reader.GetString(i);
-        }
-
-        object IDataRecord.GetValue(int i)
-        {
-            return reader.GetValue(i);
-        }
-
-        int IDataRecord.GetValues(object[] values)
-        {
-            return reader.GetValues(values);
-        }
-
-        bool IDataRecord.IsDBNull(int i)
-        {
-            return reader.IsDBNull(i);
-        }
-
-        #endregion
     }
 }
