@@ -16,8 +16,8 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(int customer, decimal amount, int type)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO AccountReceivable (StoreID, CustomerID, Date, DueDate, OriginalAmount, TransactionNumber, Type, Balance) "
-                + "VALUES (1, @c, '2024-05-01', '2024-06-01', @a, 77, @t, @a); SELECT CAST(SCOPE_IDENTITY() AS int)", "@c", customer, "@a", amount, "@t", type));
+            return db.Insert("INSERT INTO AccountReceivable (StoreID, CustomerID, Date, DueDate, OriginalAmount, TransactionNumber, Type, Balance) "
+                + "VALUES (1, @c, '2024-05-01', '2024-06-01', @a, 77, @t, @a)", "@c", customer, "@a", amount, "@t", type);
         }
 
         [Fact]

@@ -17,9 +17,8 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(string code, string description)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO AccountType (Code, Description, DateDueType, GracePeriod, MinimumFinanceCharge, AnnualInterestRate, "
-                + "ApplyFinanceChargesOnFinanceCharges, MinimumPayment, HQID) VALUES (@c, @d, 2, 10, 1.5, 18.5, 1, 25, 3); "
-                + "SELECT CAST(SCOPE_IDENTITY() AS int)", "@c", code, "@d", description));
+            return db.Insert("INSERT INTO AccountType (Code, Description, DateDueType, GracePeriod, MinimumFinanceCharge, AnnualInterestRate, "
+                + "ApplyFinanceChargesOnFinanceCharges, MinimumPayment, HQID) VALUES (@c, @d, 2, 10, 1.5, 18.5, 1, 25, 3)", "@c", code, "@d", description);
         }
 
         private static rrTableQuery Query(int max)

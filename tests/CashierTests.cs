@@ -20,14 +20,14 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(string number, string name, string password = null)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO Cashier (Number, Name, Password, StoreID, FloorLimit, SecurityLevel, CashDrawerNumber, MaxOverShortPercent) "
-                + "VALUES (@n, @m, @p, 3, 12.5, 4, 2, 1.5); SELECT CAST(SCOPE_IDENTITY() AS int)", "@n", number, "@m", name, "@p", password));
+            return db.Insert("INSERT INTO Cashier (Number, Name, Password, StoreID, FloorLimit, SecurityLevel, CashDrawerNumber, MaxOverShortPercent) "
+                + "VALUES (@n, @m, @p, 3, 12.5, 4, 2, 1.5)", "@n", number, "@m", name, "@p", password);
         }
 
         private int Role(string code, int type)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO MELDADEX_ApplicationRole (Code, Name, PrivilegesType) VALUES (@c, @c, @t); SELECT CAST(SCOPE_IDENTITY() AS int)",
-                "@c", code, "@t", type));
+            return db.Insert("INSERT INTO MELDADEX_ApplicationRole (Code, Name, PrivilegesType) VALUES (@c, @c, @t)",
+                "@c", code, "@t", type);
         }
 
         private void LoginRole(int cashier, int? pos, int? manager)
@@ -60,7 +60,7 @@ namespace MELDADEX.RMS.DB.Tests
         public void GetReadsTheRolesAndTaskpad()
         {
             int pos = Role("CASH", 1), mgr = Role("BOSS", 0);
-            int tp = Convert.ToInt32(db.Execute("INSERT INTO Taskpad (TaskpadName) VALUES ('Front'); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            int tp = db.Insert("INSERT INTO Taskpad (TaskpadName) VALUES ('Front')");
             int a = Add("G1", "Ann"), b = Add("G2", "Bob"), c = Add("G3", "Cy"), e = Add("G4", "Eve");
             db.Execute("UPDATE Cashier SET POSTaskpad = @t WHERE ID = @a", "@t", tp, "@a", a);
             LoginRole(a, pos, mgr);
@@ -171,7 +171,7 @@ namespace MELDADEX.RMS.DB.Tests
             DataTable t = doCashiers.PasswordconfigDetails(db.ConnectionString);
             Assert.Equal(new object[] { "Main", 10 }, new object[] { t.Rows[0]["StoreName"], t.Rows[0]["LockOutPeriod"] });
 
-            int reg = Convert.ToInt32(db.Execute("INSERT INTO Register (Number) VALUES (7); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            int reg = db.Insert("INSERT INTO Register (Number) VALUES (7)");
             int store = ApplicationSession.Configuration.StoreID;
             try
             {

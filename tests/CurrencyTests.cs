@@ -18,8 +18,7 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(string code, double rate)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO Currency (Code, Description, ExchangeRate, LocaleID, HQID) VALUES (@c, @c, @r, 1033, 2); "
-                + "SELECT CAST(SCOPE_IDENTITY() AS int)", "@c", code, "@r", rate));
+            return db.Insert("INSERT INTO Currency (Code, Description, ExchangeRate, LocaleID, HQID) VALUES (@c, @c, @r, 1033, 2)", "@c", code, "@r", rate);
         }
 
         private static rrTableQuery Query(int max)

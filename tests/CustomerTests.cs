@@ -19,11 +19,11 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(string number, string first, string last, string company, Guid? sync = null)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO Customer (AccountNumber, FirstName, LastName, Company, SyncGuid, AccountTypeID, CreditLimit, "
+            return db.Insert("INSERT INTO Customer (AccountNumber, FirstName, LastName, Company, SyncGuid, AccountTypeID, CreditLimit, "
                 + "AccountBalance, GlobalCustomer, City, StoreID, CustomText1, CustomNumber1, CustomDate1, PriceLevel, CurrentDiscount, "
                 + "DefaultShippingServiceID, TaxExempt, TaxNumber, TotalVisits) VALUES (@n, @f, @l, @c, @g, 3, 500, 12.5, 1, 'Oslo', 2, 'vip', 1.5, "
-                + "'2024-03-01', 2, 7.5, 9, 1, 'T1', 4); SELECT CAST(SCOPE_IDENTITY() AS int)", "@n", number, "@f", first, "@l", last,
-                "@c", company, "@g", sync));
+                + "'2024-03-01', 2, 7.5, 9, 1, 'T1', 4)", "@n", number, "@f", first, "@l", last,
+                "@c", company, "@g", sync);
         }
 
         private static rrTableQuery Query(int max)

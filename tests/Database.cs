@@ -56,5 +56,13 @@ namespace MELDADEX.RMS.DB.Tests
                 return command.ExecuteScalar();
             }
         }
+
+        /// <summary>
+        /// Runs the INSERT sql with its parameters, as Execute does, and gives the new row's identity.
+        /// </summary>
+        public int Insert(string sql, params object[] parameters)
+        {
+            return Convert.ToInt32(Execute(sql + "; SELECT SCOPE_IDENTITY()", parameters));
+        }
     }
 }

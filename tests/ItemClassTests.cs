@@ -16,8 +16,8 @@ namespace MELDADEX.RMS.DB.Tests
         }
 
         private int Class(string code)
-            => Convert.ToInt32(db.Execute("INSERT INTO ItemClass (ItemLookupCode, Description, ClassType, Dimensions, Title1, UseComponentPrice, SubDescription1, Price, TaxID, BarcodeFormat, Notes) "
-                + "VALUES (@c, 'D ' + @c, 1, 2, 'Size', 1, 'Sub', 4.75, 3, 5, NULL); SELECT CAST(SCOPE_IDENTITY() AS int)", "@c", code));
+            => db.Insert("INSERT INTO ItemClass (ItemLookupCode, Description, ClassType, Dimensions, Title1, UseComponentPrice, SubDescription1, Price, TaxID, BarcodeFormat, Notes) "
+                + "VALUES (@c, 'D ' + @c, 1, 2, 'Size', 1, 'Sub', 4.75, 3, 5, NULL)", "@c", code);
 
         private static dorItemClass Record(string code)
             => new dorItemClass { ItemLookupCode = code, Description = "Shirt", Dimensions = 2, Title1 = "Size", Title2 = "Color", UseComponentPrice = true,

@@ -15,14 +15,11 @@ namespace MELDADEX.RMS.DB.Tests
             this.db = db;
         }
 
-        private int Add(string sql, params object[] p)
-            => Convert.ToInt32(db.Execute(sql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", p));
-
         /// <summary>
         /// An item whose Inactive and Active columns are both flag, so a read shows which column it took.
         /// </summary>
         private int Item(string code, int flag = 0)
-            => Add("INSERT INTO Item (ItemLookupCode, Description, Price, Inactive, Active, ExtendedDescription, Notes) VALUES (@c, 'D ' + @c, 2.5, @f, @f, 'ext', 'note')",
+            => db.Insert("INSERT INTO Item (ItemLookupCode, Description, Price, Inactive, Active, ExtendedDescription, Notes) VALUES (@c, 'D ' + @c, 2.5, @f, @f, 'ext', 'note')",
                 "@c", code, "@f", flag);
 
         private object Column(string name, int id)
@@ -36,9 +33,9 @@ namespace MELDADEX.RMS.DB.Tests
         /// </summary>
         private int Related(out int discount)
         {
-            int sup = Add("INSERT INTO Supplier (Code) VALUES ('SUP')"), msg = Add("INSERT INTO ItemMessage (Title) VALUES ('MSG')"), tag = Item("TAG");
-            discount = Add("INSERT INTO QuantityDiscount (Description, Type) VALUES ('Q', 0)");
-            return Add("INSERT INTO Item (ItemLookupCode, SupplierID, TagAlongItem, ParentItem, MessageID, QuantityDiscountID) VALUES ('REL', @s, @t, @t, @m, @q)",
+            int sup = db.Insert("INSERT INTO Supplier (Code) VALUES ('SUP')"), msg = db.Insert("INSERT INTO ItemMessage (Title) VALUES ('MSG')"), tag = Item("TAG");
+            discount = db.Insert("INSERT INTO QuantityDiscount (Description, Type) VALUES ('Q', 0)");
+            return db.Insert("INSERT INTO Item (ItemLookupCode, SupplierID, TagAlongItem, ParentItem, MessageID, QuantityDiscountID) VALUES ('REL', @s, @t, @t, @m, @q)",
                 "@s", sup, "@t", tag, "@m", msg, "@q", discount);
         }
 
@@ -219,7 +216,7 @@ namespace MELDADEX.RMS.DB.Tests
         public void OnlyATypeZeroDiscountIsMarkedAndTheMarkerIsNotSaved()
         {
             int rel = Related(out int discount);
-            int other = Add("INSERT INTO QuantityDiscount (Description, Type) VALUES ('Q1', 1)");
+            int other = db.Insert("INSERT INTO QuantityDiscount (Description, Type) VALUES ('Q1', 1)");
             using (var scope = db.Scope())
             {
                 var o = new doItem();

@@ -13,17 +13,12 @@ namespace MELDADEX.RMS.DB.Tests
             this.db = db;
         }
 
-        private int Add(string sql, params object[] parameters)
-        {
-            return System.Convert.ToInt32(db.Execute(sql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", parameters));
-        }
-
         [Fact]
         public void DepartmentSelectReadsOneOrAll()
         {
             db.Execute("DELETE FROM Department");
-            int a = Add("INSERT INTO Department (Code, Name, HQID) VALUES ('D1', 'Food', 7)");
-            Add("INSERT INTO Department (Code, Name) VALUES ('D2', 'Toys')");
+            int a = db.Insert("INSERT INTO Department (Code, Name, HQID) VALUES ('D1', 'Food', 7)");
+            db.Insert("INSERT INTO Department (Code, Name) VALUES ('D2', 'Toys')");
             using (var scope = db.Scope())
             {
                 Assert.Equal(new[] { "D1", "D2" }, doDepartment.Select(scope, null, 0, null).Records.Select(r => r.Code));
@@ -36,8 +31,8 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void CategorySelectReadsOneOrAll()
         {
-            Add("INSERT INTO Category (Code, Name) VALUES ('C1', 'Bread')");
-            int b = Add("INSERT INTO Category (Code, Name, DepartmentID, HQID) VALUES ('C2', 'Milk', 4, 2)");
+            db.Insert("INSERT INTO Category (Code, Name) VALUES ('C1', 'Bread')");
+            int b = db.Insert("INSERT INTO Category (Code, Name, DepartmentID, HQID) VALUES ('C2', 'Milk', 4, 2)");
             using (var scope = db.Scope())
             {
                 Assert.Equal(2, doCategory.Select(scope, null, -1, null).Records.Length);
@@ -50,9 +45,9 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void ItemTaxAndTaxSelectReadOneOrAll()
         {
-            int it = Add("INSERT INTO ItemTax (Code, Description, HQID) VALUES ('IT', 'Item tax', 3)");
-            Add("INSERT INTO Tax (Code, Description) VALUES ('T1', 'State')");
-            int t = Add("INSERT INTO Tax (Code, Description, HQID) VALUES ('T2', 'City', 5)");
+            int it = db.Insert("INSERT INTO ItemTax (Code, Description, HQID) VALUES ('IT', 'Item tax', 3)");
+            db.Insert("INSERT INTO Tax (Code, Description) VALUES ('T1', 'State')");
+            int t = db.Insert("INSERT INTO Tax (Code, Description, HQID) VALUES ('T2', 'City', 5)");
             using (var scope = db.Scope())
             {
                 dorItemTax i = doItemTax.Select(scope, null, 0, null).Records.Single();
@@ -67,8 +62,8 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void TenderSelectMapsDetailTypeUnknownWhenOutOfRange()
         {
-            int cc = Add("INSERT INTO Tender (Code, Description, AdditionalDetailType) VALUES ('CC', 'Visa', 3)");
-            Add("INSERT INTO Tender (Code, Description, AdditionalDetailType) VALUES ('ZZ', 'Odd', 42)");
+            int cc = db.Insert("INSERT INTO Tender (Code, Description, AdditionalDetailType) VALUES ('CC', 'Visa', 3)");
+            db.Insert("INSERT INTO Tender (Code, Description, AdditionalDetailType) VALUES ('ZZ', 'Odd', 42)");
             using (var scope = db.Scope())
             {
                 Assert.Equal(new[] { TenderType.CreditCard, TenderType.Unknown },
@@ -81,9 +76,9 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void StoreSelectReadsAddress()
         {
-            int s = Add("INSERT INTO Store (StoreCode, Name, Region, Address1, City, Zip, PhoneNumber, FaxNumber) "
+            int s = db.Insert("INSERT INTO Store (StoreCode, Name, Region, Address1, City, Zip, PhoneNumber, FaxNumber) "
                 + "VALUES ('S1', 'Main', 'North', '1 Road', 'Town', '123', '555', '556')");
-            Add("INSERT INTO Store (StoreCode, Name) VALUES ('S2', 'Second')");
+            db.Insert("INSERT INTO Store (StoreCode, Name) VALUES ('S2', 'Second')");
             using (var scope = db.Scope())
             {
                 Assert.Equal(new[] { "S1", "S2" }, doStore.Select(scope, null, 0, null).Records.Select(r => r.Code));
@@ -96,8 +91,8 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void QuantityDiscountSelectOnlyTypedDiscounts()
         {
-            int none = Add("INSERT INTO QuantityDiscount (Description, Type) VALUES ('None', 0)");
-            int buy = Add("INSERT INTO QuantityDiscount (Description, Type, HQID) VALUES ('Buy 2', 1, 9)");
+            int none = db.Insert("INSERT INTO QuantityDiscount (Description, Type) VALUES ('None', 0)");
+            int buy = db.Insert("INSERT INTO QuantityDiscount (Description, Type, HQID) VALUES ('Buy 2', 1, 9)");
             using (var scope = db.Scope())
             {
                 dorQuantityDiscount q = doQuantityDiscount.Select(scope, null, 0, null).Records.Single();
@@ -110,8 +105,8 @@ namespace MELDADEX.RMS.DB.Tests
         [Fact]
         public void ItemMessageSelectAndGet()
         {
-            int m = Add("INSERT INTO ItemMessage (Title, Message, AgeLimit, HQID) VALUES ('Age', 'Check ID', 18, 1)");
-            Add("INSERT INTO ItemMessage (Title, Message) VALUES ('Note', 'Fragile')");
+            int m = db.Insert("INSERT INTO ItemMessage (Title, Message, AgeLimit, HQID) VALUES ('Age', 'Check ID', 18, 1)");
+            db.Insert("INSERT INTO ItemMessage (Title, Message) VALUES ('Note', 'Fragile')");
             var o = new doItemMessage();
             using (var scope = db.Scope())
             {
@@ -129,9 +124,9 @@ namespace MELDADEX.RMS.DB.Tests
         public void SelectNarrowsByQueryMaxRecordsAndSortOrder()
         {
             db.Execute("DELETE FROM Department");
-            Add("INSERT INTO Department (Code, Name) VALUES ('A', 'x')");
-            Add("INSERT INTO Department (Code, Name) VALUES ('B', 'y')");
-            Add("INSERT INTO Department (Code, Name) VALUES ('C', 'z')");
+            db.Insert("INSERT INTO Department (Code, Name) VALUES ('A', 'x')");
+            db.Insert("INSERT INTO Department (Code, Name) VALUES ('B', 'y')");
+            db.Insert("INSERT INTO Department (Code, Name) VALUES ('C', 'z')");
             using (var scope = db.Scope())
             {
                 var query = new rrTableQuery(doDepartment.TABLE_NAME, "ID", "Code") { MaxRecords = 2, SortOrder = new[] { "A.Code DESC" } };

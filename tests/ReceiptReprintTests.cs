@@ -17,16 +17,11 @@ namespace MELDADEX.RMS.DB.Tests
             this.db = db;
         }
 
-        private int Id(string sql, params object[] p)
-        {
-            return Convert.ToInt32(db.Execute(sql + "; SELECT SCOPE_IDENTITY()", p));
-        }
-
         private int History(int tranNo, int rmsType, int type, int mode, decimal amount, byte[] signature = null)
         {
-            return Id("INSERT INTO RRMPS_AccountHistory (TransactionNumber, RMSTranType, TransactionType, TranMode, Amount, TipAmount, TokenID, DeviceType, ReceiptText, ReceiptCopyType, SignatureData, LastUpdated) " +
+            return db.Insert("INSERT INTO RRMPS_AccountHistory (TransactionNumber, RMSTranType, TransactionType, TranMode, Amount, TipAmount, TokenID, DeviceType, ReceiptText, ReceiptCopyType, SignatureData, LastUpdated) " +
                 "VALUES (@n, @r, @t, @m, @a, 1.5, 77, 2, 'RECEIPT', 'Copy   ', @s, '20240203 04:05:06')",
-                "@n", tranNo, "@r", rmsType, "@t", type, "@m", mode, "@a", amount, "@s", (object)signature ?? DBNull.Value);
+                "@n", tranNo, "@r", rmsType, "@t", type, "@m", mode, "@a", amount, "@s", signature);
         }
 
         private static rrTableQuery Query()
@@ -41,8 +36,8 @@ namespace MELDADEX.RMS.DB.Tests
         private void Sources()
         {
             db.Execute("DELETE FROM RRMPS_AccountHistory; DELETE FROM [Transaction]; DELETE FROM [Order]; DELETE FROM Payment; DELETE FROM Customer");
-            int ann = Id("INSERT INTO Customer (FirstName, LastName) VALUES ('Ann', 'Lee')");
-            int bob = Id("INSERT INTO Customer (FirstName, LastName) VALUES ('Bob', 'Ray')");
+            int ann = db.Insert("INSERT INTO Customer (FirstName, LastName) VALUES ('Ann', 'Lee')");
+            int bob = db.Insert("INSERT INTO Customer (FirstName, LastName) VALUES ('Bob', 'Ray')");
             db.Execute("SET IDENTITY_INSERT [Transaction] ON; INSERT INTO [Transaction] (ID, TransactionNumber, CustomerID) VALUES (30, 0, @b), (31, 30, @a); SET IDENTITY_INSERT [Transaction] OFF; " +
                 "SET IDENTITY_INSERT [Order] ON; INSERT INTO [Order] (ID, CustomerID) VALUES (20, @a); SET IDENTITY_INSERT [Order] OFF; " +
                 "SET IDENTITY_INSERT Payment ON; INSERT INTO Payment (ID, CustomerID) VALUES (10, @b); SET IDENTITY_INSERT Payment OFF", "@a", ann, "@b", bob);

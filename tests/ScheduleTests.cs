@@ -34,8 +34,8 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Add(string description, int increment)
         {
-            return Convert.ToInt32(db.Execute("INSERT INTO Schedule (Description, Increment, HQID) VALUES (@d, @i, 3); SELECT CAST(SCOPE_IDENTITY() AS int)",
-                "@d", description, "@i", increment));
+            return db.Insert("INSERT INTO Schedule (Description, Increment, HQID) VALUES (@d, @i, 3)",
+                "@d", description, "@i", increment);
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using System.Linq;
 using MELDADEX.APP.DB;
@@ -16,12 +15,12 @@ namespace MELDADEX.RMS.DB.Tests
         }
 
         private int Supplier(string code)
-            => Convert.ToInt32(db.Execute("INSERT INTO Supplier (HQID, Code, SupplierName, ContactName, CurrencyID, Address1, Address2, City, State, Zip, Country, PhoneNumber, FaxNumber, EmailAddress) "
-                + "VALUES (2, @c, 'Acme', 'Jo', 3, 'A1', 'A2', 'Town', 'ST', '12345', 'CA', '555', '556', 'a@b.c'); SELECT CAST(SCOPE_IDENTITY() AS int)", "@c", code));
+            => db.Insert("INSERT INTO Supplier (HQID, Code, SupplierName, ContactName, CurrencyID, Address1, Address2, City, State, Zip, Country, PhoneNumber, FaxNumber, EmailAddress) "
+                + "VALUES (2, @c, 'Acme', 'Jo', 3, 'A1', 'A2', 'Town', 'ST', '12345', 'CA', '555', '556', 'a@b.c')", "@c", code);
 
         private int Entry(int item, int supplier)
-            => Convert.ToInt32(db.Execute("INSERT INTO SupplierList (ItemID, SupplierID, ReorderNumber, MasterPackQuantity, MinimumOrder, Cost, TaxRate) "
-                + "VALUES (@i, @s, 'R' + CAST(@i AS nvarchar(10)), 6, 2.5, 1.75, 0.08); SELECT CAST(SCOPE_IDENTITY() AS int)", "@i", item, "@s", supplier));
+            => db.Insert("INSERT INTO SupplierList (ItemID, SupplierID, ReorderNumber, MasterPackQuantity, MinimumOrder, Cost, TaxRate) "
+                + "VALUES (@i, @s, 'R' + CAST(@i AS nvarchar(10)), 6, 2.5, 1.75, 0.08)", "@i", item, "@s", supplier);
 
         [Fact]
         public void SelectPagesByCodeStart()

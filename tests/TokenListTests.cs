@@ -17,10 +17,10 @@ namespace MELDADEX.RMS.DB.Tests
 
         private int Auth(int transId, string account, string card, string date = "2024-01-02", int processor = 1, string secure = "TOKEN", bool deleted = false)
         {
-            return Convert.ToInt32(db.Execute(
+            return db.Insert(
                 "INSERT INTO PSAUTHTRANSACTION (AUTHTRANSID, AUTHTRANSDATE, CUSTACCOUNT, CARDREFERENCE, CARDTYPEID, CARDTYPE, SECURECARDDATA, SECUREDATAEXPIRY, STORE, TERMINAL, PROCESSORTYPE, DELETETOKEN) " +
-                "VALUES (@id, @date, @acc, @card, 'VI', 'Visa', @secure, '20301231', 'S' + @acc, 'T1', @proc, @del); SELECT SCOPE_IDENTITY()",
-                "@id", transId, "@date", DateTime.Parse(date), "@acc", account, "@card", card, "@secure", secure, "@proc", processor, "@del", deleted));
+                "VALUES (@id, @date, @acc, @card, 'VI', 'Visa', @secure, '20301231', 'S' + @acc, 'T1', @proc, @del)",
+                "@id", transId, "@date", DateTime.Parse(date), "@acc", account, "@card", card, "@secure", secure, "@proc", processor, "@del", deleted);
         }
 
         private void Customer(string account, string first, string last)
