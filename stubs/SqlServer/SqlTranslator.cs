@@ -40,6 +40,18 @@ namespace SqlServerStandIn
 
         private static string Last(MultiPartIdentifier id) => id.Identifiers[id.Identifiers.Count - 1].Value;
 
+        /// <summary>The first SELECT of a query, through its unions and parentheses; null when there is none.</summary>
+        private static QuerySpecification FirstSelect(QueryExpression q)
+        {
+            while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
+                q = q is BinaryQueryExpression b ? b.FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
+            return q as QuerySpecification;
+        }
+
+        /// <summary>The name of a select item's column: its alias, else the name of a bare column; null for none.</summary>
+        internal static string OutputName(SelectScalarExpression s) =>
+            s.ColumnName?.Value ?? (s.Expression is ColumnReferenceExpression r && r.MultiPartIdentifier != null ? Last(r.MultiPartIdentifier) : null);
+
         public static SqlType TypeOf(DataTypeReference type, int defaultLength)
         {
             switch (type)
@@ -88,10 +100,7 @@ namespace SqlServerStandIn
                     return "tsql_liketext(" + Emit(like.FirstExpression) + ")" + (like.NotDefined ? " NOT LIKE " : " LIKE ") + Emit(like.SecondExpression)
                         + (like.EscapeExpression != null ? " ESCAPE " + Emit(like.EscapeExpression) : "");
                 case QueryDerivedTable d:
-                    QueryExpression first = d.QueryExpression;
-                    while (first is BinaryQueryExpression || first is QueryParenthesisExpression)
-                        first = first is BinaryQueryExpression fb ? fb.FirstQueryExpression : ((QueryParenthesisExpression)first).QueryExpression;
-                    int unnamed = (first as QuerySpecification)?.SelectElements.ToList().FindIndex(e => e is SelectScalarExpression s
+                    int unnamed = FirstSelect(d.QueryExpression)?.SelectElements.ToList().FindIndex(e => e is SelectScalarExpression s
                         && s.ColumnName == null && !(s.Expression is ColumnReferenceExpression)) ?? -1;
                     if (unnamed >= 0 && d.Columns.Count == 0)
                         throw new TsqlException(8155, "No column name was specified for column " + (unnamed + 1) + " of '" + d.Alias?.Value + "'.");
@@ -294,8 +303,7 @@ namespace SqlServerStandIn
                 && !q.SelectElements.Any(x => x is SelectStarExpression))
             {
                 string name = c.MultiPartIdentifier.Identifiers[0].Value;
-                var positions = q.SelectElements.Select((x, i) => (x, i)).Where(p => p.x is SelectScalarExpression s && string.Equals(name,
-                    s.ColumnName?.Value ?? (s.Expression is ColumnReferenceExpression r && r.MultiPartIdentifier != null ? Last(r.MultiPartIdentifier) : null),
+                var positions = q.SelectElements.Select((x, i) => (x, i)).Where(p => p.x is SelectScalarExpression s && string.Equals(name, OutputName(s),
                     StringComparison.OrdinalIgnoreCase)).ToList();
                 if (positions.Count == 1) return (positions[0].i + 1).ToString(CultureInfo.InvariantCulture) + direction;
             }
@@ -379,13 +387,9 @@ namespace SqlServerStandIn
                 case JoinTableReference j: return HasColumn(j.FirstTableReference, column) || HasColumn(j.SecondTableReference, column);
                 case JoinParenthesisTableReference p: return HasColumn(p.Join, column);
                 case QueryDerivedTable d:
-                    QueryExpression q = d.QueryExpression;
-                    while (q is BinaryQueryExpression || q is QueryParenthesisExpression)
-                        q = q is BinaryQueryExpression b ? b.FirstQueryExpression : ((QueryParenthesisExpression)q).QueryExpression;
-                    return !(q is QuerySpecification s) || s.SelectElements.Any(e => e is SelectStarExpression
-                        || (e is SelectScalarExpression x && string.Equals(x.ColumnName?.Value
-                            ?? (x.Expression is ColumnReferenceExpression r && r.MultiPartIdentifier != null ? Last(r.MultiPartIdentifier) : null),
-                            column, StringComparison.OrdinalIgnoreCase)));
+                    QuerySpecification s = FirstSelect(d.QueryExpression);
+                    return s == null || s.SelectElements.Any(e => e is SelectStarExpression
+                        || (e is SelectScalarExpression x && string.Equals(OutputName(x), column, StringComparison.OrdinalIgnoreCase)));
                 default: return true;
             }
         }

@@ -62,8 +62,7 @@ namespace SqlServerStandIn
                     foreach (SelectElement e in s.SelectElements)
                     {
                         if (e is SelectScalarExpression x)
-                            result.Add((x.ColumnName?.Value ?? (x.Expression as ColumnReferenceExpression)?.MultiPartIdentifier?.Identifiers.Last().Value,
-                                TypeOf(x.Expression, scope)));
+                            result.Add((SqlTranslator.OutputName(x), TypeOf(x.Expression, scope)));
                         else if (e is SelectStarExpression star)
                         {
                             string qualifier = star.Qualifier?.Identifiers.Last().Value;
