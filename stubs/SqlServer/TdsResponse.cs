@@ -216,25 +216,24 @@ namespace SqlServerStandIn
         }
 
         /// <summary>Sends the tokens as tabular-result packets (type 4), the last one marked end-of-message.</summary>
-        public void Send(Stream stream, int packetSize, int spid, byte type = 0x04)
+        public void Send(Stream stream, int packetSize, int spid)
         {
+            const byte TabularResult = 0x04;
             w.Flush();
-            byte[] data = buffer.ToArray();
-            int max = packetSize - 8, offset = 0, id = 1;
-            var output = new MemoryStream(data.Length + 8 * (data.Length / max + 1));
+            byte[] data = buffer.GetBuffer();
+            int length = (int)buffer.Length, max = packetSize - 8, offset = 0, id = 1;
+            var output = new MemoryStream(length + 8 * (length / max + 1));
             do
             {
-                int n = Math.Min(max, data.Length - offset);
-                bool last = offset + n >= data.Length;
-                output.Write(new byte[] { type, last ? (byte)1 : (byte)0, (byte)((n + 8) >> 8), (byte)(n + 8),
+                int n = Math.Min(max, length - offset);
+                bool last = offset + n >= length;
+                output.Write(new byte[] { TabularResult, last ? (byte)1 : (byte)0, (byte)((n + 8) >> 8), (byte)(n + 8),
                     (byte)(spid >> 8), (byte)spid, (byte)id++, 0 }, 0, 8);
                 output.Write(data, offset, n);
                 offset += n;
-            } while (offset < data.Length);
-            output.Position = 0;
-            output.CopyTo(stream);
+            } while (offset < length);
+            output.WriteTo(stream);
             stream.Flush();
-            buffer.SetLength(0);
         }
     }
 }

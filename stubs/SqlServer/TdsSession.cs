@@ -108,16 +108,7 @@ namespace SqlServerStandIn
             return true;
         }
 
-        private bool ReadExactly(byte[] buffer)
-        {
-            for (int read = 0; read < buffer.Length;)
-            {
-                int n = stream.Read(buffer, read, buffer.Length - read);
-                if (n == 0) return false;
-                read += n;
-            }
-            return true;
-        }
+        private bool ReadExactly(byte[] buffer) => stream.ReadAtLeast(buffer, buffer.Length, throwOnEndOfStream: false) == buffer.Length;
 
         /// <summary>PRELOGIN answer: version, ENCRYPT_NOT_SUP, no instance, no thread id, MARS off.</summary>
         private static void WritePreLogin(TdsResponse response)
