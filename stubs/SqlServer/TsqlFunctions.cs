@@ -18,25 +18,25 @@ namespace SqlServerStandIn
         public static void Register(SqliteConnection c, Catalog catalog)
         {
             // A SQL Server error raised inside a function is kept on the catalog: SQLite only passes its text on.
-            Func<object> Guard(Func<object> f) => () =>
+            object Guard(Func<object> f)
             {
                 try { return f(); }
                 catch (TsqlException e) { catalog.PendingError = e; throw; }
-            };
+            }
             c.CreateFunction("tsql_getdate", () => DateTimeText.Now(), false);
             c.CreateFunction("tsql_getutcdate", () => DateTimeText.ToText(DateTime.UtcNow), false);
             c.CreateFunction("tsql_newid", () => Guid.NewGuid().ToString("D").ToUpperInvariant(), false);
             c.CreateFunction("tsql_rowversion", () => catalog.NextRowVersion(), false);
-            c.CreateFunction<object, object, object>("tsql_add", (a, b) => Guard(() => Add(a, b, 1))(), true);
-            c.CreateFunction<object, object, object>("tsql_sub", (a, b) => Guard(() => Add(a, b, -1))(), true);
-            c.CreateFunction<object, object, object>("tsql_div", (a, b) => Guard(() => Divide(a, b, false))(), true);
-            c.CreateFunction<object, object, object>("tsql_mod", (a, b) => Guard(() => Divide(a, b, true))(), true);
-            c.CreateFunction<string, object, object, object>("tsql_datediff", (p, a, b) => Guard(() => DateDiff(p, a, b))(), true);
-            c.CreateFunction<string, object, object, object>("tsql_dateadd", (p, n, d) => Guard(() => DateAdd(p, n, d))(), true);
-            c.CreateFunction<string, object, object>("tsql_datepart", (p, d) => Guard(() => DatePart(p, d))(), true);
+            c.CreateFunction<object, object, object>("tsql_add", (a, b) => Guard(() => Add(a, b, 1)), true);
+            c.CreateFunction<object, object, object>("tsql_sub", (a, b) => Guard(() => Add(a, b, -1)), true);
+            c.CreateFunction<object, object, object>("tsql_div", (a, b) => Guard(() => Divide(a, b, false)), true);
+            c.CreateFunction<object, object, object>("tsql_mod", (a, b) => Guard(() => Divide(a, b, true)), true);
+            c.CreateFunction<string, object, object, object>("tsql_datediff", (p, a, b) => Guard(() => DateDiff(p, a, b)), true);
+            c.CreateFunction<string, object, object, object>("tsql_dateadd", (p, n, d) => Guard(() => DateAdd(p, n, d)), true);
+            c.CreateFunction<string, object, object>("tsql_datepart", (p, d) => Guard(() => DatePart(p, d)), true);
             c.CreateFunction<object, object>("tsql_liketext", v => v is string s && DateTimeText.IsCanonical(s) ? DateTimeText.ToDefaultStyle(s) : v, true);
             c.CreateFunction<string, object, long, object>("tsql_convert", (t, v, assign) => Guard(() =>
-                SqlConvert.ToSqlite(v, Types.GetOrAdd(t, SqlType.FromDeclaration), assign != 0))(), true);
+                SqlConvert.ToSqlite(v, Types.GetOrAdd(t, SqlType.FromDeclaration), assign != 0)), true);
         }
 
         private static bool IsNull(object v) => v == null || v is DBNull;
