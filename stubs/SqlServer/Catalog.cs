@@ -1,5 +1,6 @@
 // Stand-in for Microsoft SQL Server, used only to run and test the library here (it is not SQL Server).
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using Microsoft.Data.Sqlite;
@@ -48,8 +49,8 @@ namespace SqlServerStandIn
         /// <summary>The next database-wide rowversion value, 8 bytes big-endian.</summary>
         public byte[] NextRowVersion()
         {
-            byte[] b = BitConverter.GetBytes(++rowVersion);
-            Array.Reverse(b);
+            byte[] b = new byte[8];
+            BinaryPrimitives.WriteInt64BigEndian(b, ++rowVersion);
             return b;
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Microsoft SQL Server, used only to run and test the library here (it is not SQL Server).
 using System;
+using System.Buffers.Binary;
 using System.Globalization;
 using System.Text;
 
@@ -180,8 +181,8 @@ namespace SqlServerStandIn
                 case string s: return Encoding.Unicode.GetBytes(s);
                 case Guid g: return g.ToByteArray();
                 case long l:
-                    byte[] r = BitConverter.GetBytes(l);
-                    Array.Reverse(r);
+                    byte[] r = new byte[8];
+                    BinaryPrimitives.WriteInt64BigEndian(r, l);
                     return r;
                 default: throw new TsqlException(529, "Explicit conversion from data type " + Name(value) + " to varbinary is not allowed.");
             }
